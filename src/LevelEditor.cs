@@ -1352,8 +1352,8 @@ public class LevelEditor : MonoBehaviour
 
 	public void ValidateUploadBtn()
 	{
-		// The upload button becomes active only when the name text is empty or null.
-		if (string.IsNullOrEmpty(UploadNameTxt.text))
+		// The upload button becomes active once a name has been typed.
+		if (!string.IsNullOrEmpty(UploadNameTxt.text))
 		{			
 			UploadDialogBtn.raycastTarget = true;
 			UploadDialogBtn.DOFade(1f, 0.5f);

@@ -230,7 +230,7 @@ public class MenuUIHandler : MonoBehaviour
         BackendHelper.OnDownloadFailed += DownloadFailed;
         BackendHelper.OnSuccessfulDataParsed += InitLvlData;
         BackendHelper.OnLevelIDFetched += GetLevelID;
-        BackendHelper.OnLevelIDFetched += FailedGetLevelID;
+        BackendHelper.OnLevelIDFailed += FailedGetLevelID;
         BackendHelper.OnAllLevelsFetched += AllLevelsFetchedCompleted;
         BackendHelper.OnAllLevelsFailed += AllLevelsFetchedFailed;
 
@@ -427,7 +427,7 @@ public class MenuUIHandler : MonoBehaviour
         BackendHelper.OnDownloadFailed -= DownloadFailed;
         BackendHelper.OnSuccessfulDataParsed -= InitLvlData;
         BackendHelper.OnLevelIDFetched -= GetLevelID;
-        BackendHelper.OnLevelIDFetched -= FailedGetLevelID;
+        BackendHelper.OnLevelIDFailed -= FailedGetLevelID;
         BackendHelper.OnAllLevelsFetched -= AllLevelsFetchedCompleted;
         BackendHelper.OnAllLevelsFailed -= AllLevelsFetchedFailed;
     }
