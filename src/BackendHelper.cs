@@ -36,6 +36,10 @@ public class BackendHelper : MonoBehaviour
     //Google API Key
     static string GoogleAPIKey = "YOUR_GOOGLE_API_KEY";
 
+    //Addresses of the URL shortener and the Facebook Graph
+    public static string ShortenerAddress = "https://www.googleapis.com/urlshortener/v1/url";
+    public static string GraphAddress = "https://graph.facebook.com/";
+
     //App ID
     static string AppID = "com.garletor.loopables";
 
@@ -359,7 +363,7 @@ public class BackendHelper : MonoBehaviour
             .Send((response) => { });
     }
 
-    public static void AttemptedALevel(string ID, bool IfWon)
+    public static void AttemptedALevel(string ID, bool IfWon = false)
     {
         int IfWonInt = IfWon ? 1 : 0;
 
@@ -494,7 +498,7 @@ public class BackendHelper : MonoBehaviour
         // LoadImageIntoTexture replaces the format and size given here with those of the
         // downloaded image.
         Texture2D Tex = new Texture2D(200, 200, TextureFormat.DXT1, false);
-        WWW URL = new WWW("https://graph.facebook.com/" + ID + "/picture?type=small");
+        WWW URL = new WWW(GraphAddress + ID + "/picture?type=small");
 
         yield return URL;
 
@@ -576,7 +580,7 @@ public class BackendHelper : MonoBehaviour
         string returnValue = url;
 
         //Create the Http Web Request to request from Short-URL API
-        HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create("https://www.googleapis.com/urlshortener/v1/url?key=" + GoogleAPIKey);
+        HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(ShortenerAddress + "?key=" + GoogleAPIKey);
 
         try
         {

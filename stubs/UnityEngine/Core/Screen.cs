@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine's Screen (headless engine for this project): a 1080x1920 portrait phone.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width => 1080;
+        public static int height => 1920;
+    }
+}

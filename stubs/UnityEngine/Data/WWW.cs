@@ -1,0 +1,69 @@
+// Stand-in for UnityEngine's WWW and WWWForm: real HTTP (GET, multipart POST) off the main thread.
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWWForm
+    {
+        internal readonly MultipartFormDataContent content = new MultipartFormDataContent();
+
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+        {
+            var part = new ByteArrayContent(contents);
+            part.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
+            part.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"" + fieldName + "\"", FileName = "\"" + fileName + "\"" };
+            content.Add(part);
+        }
+    }
+
+    public class WWW : CustomYieldInstruction
+    {
+        static readonly HttpClient client = new HttpClient();
+        volatile bool done;
+        byte[] data = Array.Empty<byte>();
+        string failure;
+
+        public WWW(string url)
+        {
+            Send(() => client.GetAsync(url));
+        }
+
+        public WWW(string url, WWWForm form)
+        {
+            Send(() => client.PostAsync(url, form.content));
+        }
+
+        void Send(Func<Task<HttpResponseMessage>> request)
+        {
+            Task.Run(async () =>
+            {
+                try
+                {
+                    using HttpResponseMessage response = await request();
+                    data = await response.Content.ReadAsByteArrayAsync();
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                }
+                catch (Exception e)
+                {
+                    failure = e.Message;
+                }
+                done = true;
+            });
+        }
+
+        public bool isDone => done;
+        public string error => done ? failure : null;
+        public byte[] bytes => done ? data : Array.Empty<byte>();
+        public string text => Encoding.UTF8.GetString(bytes);
+        public override bool keepWaiting => !done;
+
+        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadPng(bytes);
+    }
+}
