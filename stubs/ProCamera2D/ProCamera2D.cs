@@ -23,7 +23,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 
         void LateUpdate()
         {
-            if (CameraTargets.Count == 0 || !CameraTargets[0].TargetTransform)
+            if (!CameraTargets[0].TargetTransform)
                 return;
             Vector3 target = CameraTargets[0].TargetTransform.position;
             Vector3 pos = transform.position;
