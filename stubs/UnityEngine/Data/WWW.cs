@@ -24,6 +24,7 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
         volatile bool done;
+        Task task;
         byte[] data = Array.Empty<byte>();
         string failure;
 
@@ -39,7 +40,7 @@ namespace UnityEngine
 
         void Send(Func<Task<HttpResponseMessage>> request)
         {
-            Task.Run(async () =>
+            task = Task.Run(async () =>
             {
                 try
                 {
@@ -62,7 +63,9 @@ namespace UnityEngine
         public string error => done ? failure : null;
         public byte[] bytes => done ? data : Array.Empty<byte>();
         public string text => Encoding.UTF8.GetString(bytes);
-        public override bool keepWaiting => !done;
+        // Game time runs faster than the clock here, so a request is waited for (up to 10 s) at the first look:
+        // to the game, the answer comes in the next frame.
+        public override bool keepWaiting => !done && !task.Wait(10000);
 
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadPng(bytes);
     }
