@@ -1,14 +1,20 @@
 // Stand-in for the game's GameSparks back end: players signed in with Facebook, uploads, and the
-// cloud-code events over the collection of levels (upload_Collection), kept in memory per process.
+// cloud-code events over the collection of levels (upload_Collection), kept in memory, and in DataFolder when it
+// is set, so that a level is still there at the next launch (as a link to it needs).
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
 
 namespace GameSparks.StandIn
 {
-    internal static class Server
+    public static class Server
     {
+        // The folder that keeps the levels and the uploads between runs; null keeps them in memory only.
+        public static string DataFolder;
+
         class Player
         {
             public string Id, FacebookId, Name;
@@ -20,6 +26,42 @@ namespace GameSparks.StandIn
         static readonly Dictionary<string, Player> uploadUrls = new Dictionary<string, Player>();
         static readonly List<Dictionary<string, object>> levels = new List<Dictionary<string, object>>();
         static Player player;
+        static bool loaded;
+
+        static void Load()
+        {
+            if (loaded || DataFolder == null)
+            {
+                return;
+            }
+            loaded = true;
+            Directory.CreateDirectory(Path.Combine(DataFolder, "uploads"));
+            foreach (string file in Directory.GetFiles(Path.Combine(DataFolder, "uploads")))
+            {
+                uploads[Path.GetFileName(file)] = File.ReadAllBytes(file);
+            }
+            string saved = Path.Combine(DataFolder, "levels.json");
+            if (File.Exists(saved))
+            {
+                foreach (Dictionary<string, JsonElement> level in JsonSerializer.Deserialize<List<Dictionary<string, JsonElement>>>(File.ReadAllText(saved)))
+                {
+                    Dictionary<string, object> record = new Dictionary<string, object>();
+                    foreach (KeyValuePair<string, JsonElement> field in level)
+                    {
+                        record[field.Key] = field.Value.ValueKind == JsonValueKind.Number ? field.Value.GetInt64() : field.Value.GetString();
+                    }
+                    levels.Add(record);
+                }
+            }
+        }
+
+        static void Save()
+        {
+            if (DataFolder != null)
+            {
+                File.WriteAllText(Path.Combine(DataFolder, "levels.json"), JsonSerializer.Serialize(levels));
+            }
+        }
 
         static string NewId()
         {
@@ -42,6 +84,7 @@ namespace GameSparks.StandIn
             Dictionary<string, object> response = new Dictionary<string, object> { ["@class"] = responseClass };
             lock (sync)
             {
+                Load();
                 switch ((string)request["@class"])
                 {
                     case ".FacebookConnectRequest":
@@ -102,7 +145,7 @@ namespace GameSparks.StandIn
             bool newPlayer = !players.TryGetValue(parts[1], out Player signedIn);
             if (newPlayer)
             {
-                signedIn = players[parts[1]] = new Player { Id = NewId().Substring(0, 24), FacebookId = parts[1] };
+                signedIn = players[parts[1]] = new Player { Id = "player" + parts[1], FacebookId = parts[1] };
             }
             signedIn.Name = parts[2];
             player = signedIn;
@@ -131,6 +174,7 @@ namespace GameSparks.StandIn
                         ["Thumbnail"] = thumb, ["Name"] = player.Name, ["PlayerID"] = player.Id,
                         ["Time"] = Text(request, "time"), ["Attempts"] = 0L, ["Success"] = 0L, ["Likes"] = 0L
                     });
+                    Save();
                     return response;
                 case "fetchdata":
                     found = levels.FindAll(l => id == "*" || (string)l["LvlID"] == id);
@@ -151,8 +195,15 @@ namespace GameSparks.StandIn
                         return Fail(response, "id", "INVALID");
                     }
                     levels.Remove(level);
-                    uploads.Remove(id);
-                    uploads.Remove((string)level["Thumbnail"]);
+                    foreach (string upload in new[] { id, (string)level["Thumbnail"] })
+                    {
+                        uploads.Remove(upload);
+                        if (DataFolder != null)
+                        {
+                            File.Delete(Path.Combine(DataFolder, "uploads", upload));
+                        }
+                    }
+                    Save();
                     return response;
                 case "likelvl":
                     if (level == null)
@@ -160,6 +211,7 @@ namespace GameSparks.StandIn
                         return Fail(response, "id", "INVALID");
                     }
                     level["Likes"] = (long)level["Likes"] + 1;
+                    Save();
                     return response;
                 case "completedlvl":
                     if (level == null)
@@ -168,6 +220,7 @@ namespace GameSparks.StandIn
                     }
                     level["Attempts"] = (long)level["Attempts"] + 1;
                     level["Success"] = (long)level["Success"] + Convert.ToInt64(request.GetValueOrDefault("won"));
+                    Save();
                     return response;
                 default:
                     return Fail(response, "eventKey", "INVALID");
@@ -193,6 +246,10 @@ namespace GameSparks.StandIn
                     return null;
                 }
                 uploads[id] = bytes;
+                if (DataFolder != null)
+                {
+                    File.WriteAllBytes(Path.Combine(DataFolder, "uploads", id), bytes);
+                }
             }
             Dictionary<string, object> message = new Dictionary<string, object>
             {
@@ -207,6 +264,7 @@ namespace GameSparks.StandIn
         {
             lock (sync)
             {
+                Load();
                 return uploads.GetValueOrDefault(id);
             }
         }
