@@ -1,10 +1,11 @@
 // The program's start: `--extra key=value` options become the launching intent's extras (lcode, lname,
-// uploadedby), `--remote key=true|false` remote settings (AllowConnect), `--data DIR` the folder where the
-// stand-in back end keeps its levels between runs; then the game runs the commands read from standard input,
-// one a line, until it ends.
+// uploadedby), `--remote key=true|false` remote settings (AllowConnect), `--account ID=NAME` the Facebook
+// account that signs in, `--data DIR` the folder where the stand-in back end keeps its levels between runs;
+// then the game runs the commands read from standard input, one a line, until it ends.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Facebook.Unity;
 using GameSparks.StandIn;
 using UnityEngine;
 
@@ -19,6 +20,12 @@ public static class Program
                 extras.Add(args[++i]);
             else if (args[i] == "--data")
                 Server.DataFolder = args[++i];
+            else if (args[i] == "--account")
+            {
+                string[] account = args[++i].Split('=', 2);
+                StandInAccount.UserId = account[0];
+                StandInAccount.UserName = account[1];
+            }
             else if (args[i] == "--remote")
             {
                 string[] setting = args[++i].Split('=');
