@@ -69,13 +69,14 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, position, rotation);
 
-        static GameObject Holder(Object o) => o is Component c ? c.gameObject : (GameObject)o;
+        // As in Unity, instantiating null is an argument error.
+        static GameObject Holder(Object o) => o == null ? throw new ArgumentException("Instantiate: the original is null") : o is Component c ? c.gameObject : (GameObject)o;
 
         static T Clone<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
+            GameObject src = Holder(original);
             var map = new Dictionary<Object, Object>();
             EngineHost.suspend++;
-            GameObject src = Holder(original);
             GameObject copy = CopyTree(src, map);
             copy.name = src.name + "(Clone)";
             copy.transform.position = position;
