@@ -40,7 +40,7 @@ namespace Facebook.Unity
     {
         class LoginResult : ILoginResult
         {
-            public string Error { get; set; }
+            public string Error { get; }
         }
 
         public static bool IsInitialized { get; private set; }

@@ -12,11 +12,6 @@ namespace GameSparks.Api.Messages
 
         public GSData BaseData { get; }
 
-        public string UploadId
-        {
-            get { return BaseData.GetString("uploadId"); }
-        }
-
         internal UploadCompleteMessage(GSData data)
         {
             BaseData = data;

@@ -44,32 +44,11 @@ namespace GameSparks.Api.Responses
     {
         public List<_Player> Friends
         {
-            get { return BaseData.GetGSDataList("friends")?.ConvertAll(friend => new _Player(friend)); }
+            get { return BaseData.GetGSDataList("friends")?.ConvertAll(friend => new _Player()); }
         }
 
         public class _Player
         {
-            readonly GSData data;
-
-            internal _Player(GSData data)
-            {
-                this.data = data;
-            }
-
-            public string DisplayName
-            {
-                get { return data.GetString("displayName"); }
-            }
-
-            public string Id
-            {
-                get { return data.GetString("id"); }
-            }
-
-            public bool? Online
-            {
-                get { return (bool?)data.Data["online"]; }
-            }
         }
     }
 }

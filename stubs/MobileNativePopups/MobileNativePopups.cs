@@ -10,19 +10,11 @@ namespace TheNextFlow.UnityPlugins
     {
         public class Dialog
         {
-            public string Title;
-            public string Message;
             public string[] Buttons;
             internal Action[] Actions;
         }
 
         static readonly List<Dialog> open = new List<Dialog>();
-
-        // The dialogs on screen, oldest first.
-        public static IReadOnlyList<Dialog> OpenDialogs
-        {
-            get { return open; }
-        }
 
         public static void OpenAlertDialog(string title, string message, string cancel, Action onCancel)
         {
@@ -42,7 +34,7 @@ namespace TheNextFlow.UnityPlugins
 
         static void Open(string title, string message, string[] buttons, Action[] actions)
         {
-            open.Add(new Dialog { Title = title, Message = message, Buttons = buttons, Actions = actions });
+            open.Add(new Dialog { Buttons = buttons, Actions = actions });
             Debug.Log("[Dialog] " + title + ": " + message + " [" + string.Join("] [", buttons) + "]");
         }
 

@@ -11,10 +11,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -46,9 +42,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1 })
-                    if (t != null && GetComponent(t) == null)
-                        AddComponent(t);
+                if (GetComponent(r.m_Type0) == null)
+                    AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type);
             if (c is Transform t2)
             {

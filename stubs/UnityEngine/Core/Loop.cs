@@ -274,8 +274,6 @@ namespace UnityEngine
             }
             c.done = !more;
             c.wait = more ? c.body.Current : null;
-            if (c.wait is WaitForSeconds w)
-                c.until = Time.time + w.seconds;
         }
 
         static void RunRoutines(bool endOfFrame)
@@ -287,7 +285,6 @@ namespace UnityEngine
                 if (c.owner.destroyed || !c.owner.go.activeInHierarchy)
                     c.done = true;
                 else if (c.wait is WaitForEndOfFrame ? endOfFrame : !endOfFrame && c.frame < frameCount
-                    && !(c.wait is WaitForSeconds && Time.time < c.until - 1e-4f)
                     && !(c.wait is CustomYieldInstruction y && y.keepWaiting))
                     Step(c);
             }

@@ -1,9 +1,8 @@
-// Stand-in for UnityEngine's AudioSource, AudioClip and AudioListener: playback state only, no sound.
+// Stand-in for UnityEngine's AudioSource, AudioClip and AudioListener: plain data, no sound.
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => new AudioClip { name = name };
     }
 
     public class AudioSource : Behaviour
@@ -12,10 +11,13 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
 
-        public bool isPlaying { get; private set; }
+        public void Play()
+        {
+        }
 
-        public void Play() => isPlaying = true;
-        public void Pause() => isPlaying = false;
+        public void Pause()
+        {
+        }
     }
 
     public class AudioListener : Behaviour

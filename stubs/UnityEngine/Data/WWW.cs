@@ -2,7 +2,6 @@
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -59,10 +58,8 @@ namespace UnityEngine
             });
         }
 
-        public bool isDone => done;
         public string error => done ? failure : null;
         public byte[] bytes => done ? data : Array.Empty<byte>();
-        public string text => Encoding.UTF8.GetString(bytes);
         // Game time runs faster than the clock here, so a request is waited for (up to 10 s) at the first look:
         // to the game, the answer comes in the next frame.
         public override bool keepWaiting => !done && !task.Wait(10000);
