@@ -103,10 +103,14 @@ namespace UnityEngine
         }
 
         // Takes the size from the PNG's IHDR chunk; the pixels are left blank.
+        // Data that is no PNG gives Unity's small 8x8 error image, as a failed download does.
         internal void LoadPng(byte[] data)
         {
             format = TextureFormat.RGBA32;
-            Resize(BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20)));
+            if (data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
+                Resize(8, 8);
+            else
+                Resize(BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20)));
         }
 
         static byte ToByte(float v) => (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
