@@ -102,7 +102,7 @@ wait 3
         Assert.Equal("1", Game.Shown(output, "PlayerPrefs.NewPlayer"));
         Assert.Equal(3, Count(output, "[Scene] Main loaded"));
         Assert.Equal(3, Count(output, "[Ads] banner shown"));
-        string[] beforeRating = output.Split("[Dialog] Rate Loopables");
+        string[] beforeRating = output.Split("[Dialog] Rate ");
         Assert.Equal(2, beforeRating.Length);
         Assert.Equal(2, Count(beforeRating[0], "[Scene] Main loaded"));
     }
