@@ -8,18 +8,9 @@ using Xunit;
 // Jobs 7 (settings), 8 (connect), 9 (level editor), 10 (upload), 16 (ads) and the editor rules they rest on.
 public class EditorConnectTests
 {
-    const string GuidedLevel = @"
-wait 3
-press CharacterMoveAI.OnTouchUp
-wait 13
-press StaticBlockPopup.OnPressed
-press CharacterMoveAI.OnTouchUp
-wait 14
-";
-
     // Level 9 opened by its menu handler (a shortcut past its locked button) and won: the game reaches
     // level 10, which unlocks connect.
-    const string WinLevel9 = GuidedLevel + @"
+    const string WinLevel9 = Game.GuidedLevel + @"
 press MenuUIHandler.OpenLevel 9
 wait 3
 press CharacterMoveAI.OnTouchUp
@@ -59,14 +50,7 @@ wait 1
 
     const string RingCode = "2020 202 302 402 403 404 304 204 203";
 
-    static string Run(string commands, params string[] options) => Checked(Game.Play(commands, options));
-
-    static string Checked(string output)
-    {
-        Assert.DoesNotContain("[Exception]", output);
-        Assert.DoesNotContain("[Host]", output);
-        return output;
-    }
+    static string Run(string commands, params string[] options) => Game.Checked(Game.Play(commands, options));
 
     // What the game printed from the command line `# name` to the next such mark.
     static string Part(string output, string name)
@@ -87,7 +71,7 @@ wait 1
     [Fact]
     public void SettingsSoundDeleteDataAndWebPage()
     {
-        string output = Run(GuidedLevel + @"
+        string output = Run(Game.GuidedLevel + @"
 press MenuUIHandler.ClickedSettings
 press MenuUIHandler.SoundToggle
 press MenuUIHandler.OpenLoopablesWebPage
@@ -129,14 +113,14 @@ show MenuUIHandler.Game.activeSelf
     [Fact]
     public void ConnectUnlockedAtLevel10SignInAndCarousel()
     {
-        string output = Run(GuidedLevel + @"
+        string output = Run(Game.GuidedLevel + @"
 # locked
 press MenuUIHandler.ClickedConnect
 wait 1
 show MenuUIHandler.ConnectLockedText.color.a
 show MenuUIHandler.ConnectScreen.activeSelf
 # level 9
-" + WinLevel9.Substring(GuidedLevel.Length) + @"
+" + WinLevel9.Substring(Game.GuidedLevel.Length) + @"
 show PlayerPrefs.CurLvl
 dialog Show me
 wait 2
@@ -262,7 +246,7 @@ show LevelManager.enabled
     {
         // The robot wins the ring; the upload button waits for a name, from which '|' is dropped.
         string data = Game.NewDataFolder();
-        string output = Checked(Game.PlayWith(data, Ring + @"
+        string output = Game.Checked(Game.PlayWith(data, Ring + @"
 press LevelEditor.Action
 wait 2
 press CharacterMoveAI.OnTouchUp
@@ -298,7 +282,7 @@ wait 3
     [Fact]
     public void AdsBannerOnMenuInterstitialEveryThirdLevelAfterFifthAndOnEscape()
     {
-        string output = Run(GuidedLevel + @"
+        string output = Run(Game.GuidedLevel + @"
 # level 5
 press MenuUIHandler.OpenLevel 5
 wait 3

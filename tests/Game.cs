@@ -4,9 +4,29 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Xunit;
 
 static class Game
 {
+    // A new player's guided first level: after the landing the robot is started, the turn block's popup is set once
+    // and the robot started again; it wins and the menu comes.
+    public const string GuidedWin = @"
+press CharacterMoveAI.OnTouchUp
+wait 13
+press StaticBlockPopup.OnPressed
+press CharacterMoveAI.OnTouchUp
+wait 14
+";
+    public const string GuidedLevel = "wait 3" + GuidedWin;
+
+    // A run's output, checked to hold no exception from a script and no command that the host refused.
+    public static string Checked(string output)
+    {
+        Assert.DoesNotContain("[Exception]", output);
+        Assert.DoesNotContain("[Host]", output);
+        return output;
+    }
+
     public static string NewDataFolder() => Directory.CreateTempSubdirectory("backend").FullName;
 
     public static string Play(string commands, params string[] options) => PlayWith(NewDataFolder(), commands, options);

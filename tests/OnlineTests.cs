@@ -12,13 +12,7 @@ public class OnlineTests
     // Connect opens at level 10: the guided level, levels 1 and 2, the first tutorial (double tap, drag the fall
     // block into the gap, double tap back), levels 3 and 4, the second tutorial (the red switch, then the green
     // one), levels 5 to 9; the unlock dialog's "Show me" opens connect, where the player signs in.
-    static readonly string SignIn = @"
-wait 3
-press CharacterMoveAI.OnTouchUp
-wait 13
-press StaticBlockPopup.OnPressed
-press CharacterMoveAI.OnTouchUp
-wait 14
+    static readonly string SignIn = Game.GuidedLevel + @"
 press MenuUIHandler.OpenLevel 1
 wait 3
 press CharacterMoveAI.OnTouchUp
@@ -86,14 +80,7 @@ press LevelEditor.DoUpload
 wait 3
 show BackendHelper.LastUploadID
 ";
-        return Checked(Game.PlayWith(folder, SignIn + upload + then, "--account", account));
-    }
-
-    static string Checked(string output)
-    {
-        Assert.DoesNotContain("[Exception]", output);
-        Assert.DoesNotContain("[Host]", output);
-        return output;
+        return Game.Checked(Game.PlayWith(folder, SignIn + upload + then, "--account", account));
     }
 
     static string ShortCode(string output, string level) => Regex.Match(output, "Level Added: Your level " + level + @" \((\w{6})\)").Groups[1].Value;
@@ -221,13 +208,7 @@ show ActivateDeactivateWin.LevelWin
     public void LaunchedWithLevelLink()
     {
         // A first launch is a new player: the guided level comes first, then the linked level plays.
-        string output = Checked(Game.PlayWith(WithAlpha(), @"
-wait 3
-press CharacterMoveAI.OnTouchUp
-wait 13
-press StaticBlockPopup.OnPressed
-press CharacterMoveAI.OnTouchUp
-wait 14
+        string output = Game.Checked(Game.PlayWith(WithAlpha(), Game.GuidedLevel + @"
 show MenuUIHandler.LvlLoadScreen.activeSelf
 show LevelManager.LevelLabel.text
 show LevelManager.LevelSub.text
@@ -275,7 +256,7 @@ wait 1
     public void FailedEventsBeforeSignIn()
     {
         // Not signed in: the web list fails (the connect error shows) and a real level code frees the field again.
-        string output = Checked(Game.PlayWith(WithAlpha(), @"
+        string output = Game.Checked(Game.PlayWith(WithAlpha(), @"
 wait 1
 press MenuUIHandler.ClickedOnWebLvlsButton
 wait 1
@@ -295,7 +276,7 @@ show BackendHelper.ParsedCode
     [Fact]
     public void UnknownLinkShowsLoadError()
     {
-        string output = Checked(Game.Play(@"
+        string output = Game.Checked(Game.Play(@"
 wait 1
 show MenuUIHandler.LvlLoadScreen.activeSelf
 show MenuUIHandler.LvlLoadScreenError.activeSelf

@@ -8,14 +8,6 @@ using Xunit;
 // data folder and the game starts with that upload id as the intent's lcode (a new player plays the guided level first).
 public class PlayTests
 {
-    const string GuidedPlay = @"
-press CharacterMoveAI.OnTouchUp
-wait 13
-press StaticBlockPopup.OnPressed
-press CharacterMoveAI.OnTouchUp
-wait 14
-";
-    const string Guided = "wait 3" + GuidedPlay;
     const string DoubleTap = "\ntap 540 960\ntap 540 960\n";
     const string ToFirstTutorial = @"
 press MenuUIHandler.OpenLevel 1
@@ -53,21 +45,14 @@ press CharacterMoveAI.OnTouchUp
 wait 12
 ";
 
-    static string Checked(string output)
-    {
-        Assert.DoesNotContain("[Exception]", output);
-        Assert.DoesNotContain("[Host]", output);
-        return output;
-    }
-
-    static string PlayMade(string level, string commands) => Checked(PlayMadeUnchecked(level, commands));
+    static string PlayMade(string level, string commands) => Game.Checked(PlayMadeUnchecked(level, commands));
 
     static string PlayMadeUnchecked(string level, string commands)
     {
         string data = Game.NewDataFolder();
         Directory.CreateDirectory(Path.Combine(data, "uploads"));
         File.WriteAllText(Path.Combine(data, "uploads", "made"), level);
-        return Game.PlayWith(data, Guided + "wait 3\n" + commands, "--extra", "lcode=made");
+        return Game.PlayWith(data, Game.GuidedLevel + "wait 3\n" + commands, "--extra", "lcode=made");
     }
 
     // Every value that `show WHAT` printed, in order.
@@ -82,12 +67,12 @@ wait 12
     [Fact]
     public void Start_NewPlayerGuidedReturningPlayerMenuBannerAndRatingOnThirdOpen()
     {
-        string output = Checked(Game.Play(@"
+        string output = Game.Checked(Game.Play(@"
 wait 1
 show MenuUIHandler.Menu.activeSelf
 show MenuUIHandler.Game.activeSelf
 show InstructionTxt.Text
-wait 2" + GuidedPlay + @"
+wait 2" + Game.GuidedWin + @"
 show MenuUIHandler.Menu.activeSelf
 show MenuUIHandler.Game.activeSelf
 show PlayerPrefs.NewPlayer
@@ -110,7 +95,7 @@ wait 3
     [Fact]
     public void LevelPages_SwipeSnapsToTheNextPageOrBack()
     {
-        string output = Checked(Game.Play(Guided + @"
+        string output = Game.Checked(Game.Play(Game.GuidedLevel + @"
 press MenuUIHandler.ClickedPlay
 wait 1
 drag 900 960 300 960
@@ -246,7 +231,7 @@ show MenuUIHandler.Menu.activeSelf
     [Fact]
     public void Tutorials_OnLevels3And5WithTheirInstructions()
     {
-        string output = Checked(Game.Play(Guided + ToFirstTutorial + @"
+        string output = Game.Checked(Game.Play(Game.GuidedLevel + ToFirstTutorial + @"
 show PlayerPrefs.PlayedHelpB
 show LevelManager.RestartBtn.gameObject.activeSelf
 " + FirstTutorial + @"
@@ -318,7 +303,7 @@ show Platform#2.gameObject.layer
     [Fact]
     public void Progress_TutorialStatesSavedLevelUnlockDialogAndPastTheLastLevel()
     {
-        string output = Checked(Game.Play(Guided + ToFirstTutorial + @"
+        string output = Game.Checked(Game.Play(Game.GuidedLevel + ToFirstTutorial + @"
 key Escape
 wait 3
 show PlayerPrefs.CurLvl
