@@ -130,24 +130,12 @@ namespace DG.Tweening
 
         // One axis (0 x, 1 y, 2 z) of a vector; the other axes stay free for others to change.
         static Tweener Axis(Object target, Func<Vector3> get, Action<Vector3> set, int axis, float end, float duration) =>
-            To(target, () => axis == 0 ? get().x : axis == 1 ? get().y : get().z, x => set(Put(get(), axis, x)), end, duration);
-
-        static Vector3 Put(Vector3 v, int axis, float x)
-        {
-            if (axis == 0)
+            To(target, () => get()[axis], x =>
             {
-                v.x = x;
-            }
-            else if (axis == 1)
-            {
-                v.y = x;
-            }
-            else
-            {
-                v.z = x;
-            }
-            return v;
-        }
+                Vector3 v = get();
+                v[axis] = x;
+                set(v);
+            }, end, duration);
 
         // Euler angles the shortest way on each axis (DOTween's default rotate mode).
         static Tweener Rotate(Object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>

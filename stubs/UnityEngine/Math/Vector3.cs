@@ -18,6 +18,21 @@ namespace UnityEngine
         {
         }
 
+        // Axis 0 x, 1 y, 2 z, as Unity's indexer.
+        public float this[int axis]
+        {
+            get => axis == 0 ? x : axis == 1 ? y : z;
+            set
+            {
+                if (axis == 0)
+                    x = value;
+                else if (axis == 1)
+                    y = value;
+                else
+                    z = value;
+            }
+        }
+
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);

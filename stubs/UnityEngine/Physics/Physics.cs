@@ -48,7 +48,7 @@ namespace UnityEngine
                 float near = float.NegativeInfinity, far = float.PositiveInfinity;
                 for (int i = 0; i < 3; i++)
                 {
-                    float o = At(origin, i) - At(m, i), di = At(d, i), hi = At(h, i);
+                    float o = origin[i] - m[i], di = d[i], hi = h[i];
                     if (Math.Abs(di) < 1e-9f)
                     {
                         if (Math.Abs(o) > hi)
@@ -100,7 +100,7 @@ namespace UnityEngine
             v *= Math.Max(0f, 1f - b.drag * dt);
             for (int i = 0; i < 3; i++)
                 if (b.Frozen(i))
-                    v = With(v, i, 0f);
+                    v[i] = 0f;
             b.velocity = v;
             Transform t = b.transform;
             if (v.sqrMagnitude > 0)
@@ -132,12 +132,18 @@ namespace UnityEngine
                     Vector3 p = Overlap(a, ha, m, h);
                     int k = p.x < p.y ? (p.x < p.z ? 0 : 2) : (p.y < p.z ? 1 : 2);
                     // Out along the shallowest axis, unless the body may not move on it.
-                    if (At(p, k) <= Slop || b.Frozen(k))
+                    if (p[k] <= Slop || b.Frozen(k))
                         continue;
-                    float dir = At(a, k) < At(m, k) ? -1f : 1f;
-                    t.position += With(Vector3.zero, k, dir * At(p, k));
-                    if (At(b.velocity, k) * dir < 0)
-                        b.velocity = With(b.velocity, k, 0f);
+                    float dir = a[k] < m[k] ? -1f : 1f;
+                    Vector3 push = Vector3.zero;
+                    push[k] = dir * p[k];
+                    t.position += push;
+                    if (b.velocity[k] * dir < 0)
+                    {
+                        Vector3 stopped = b.velocity;
+                        stopped[k] = 0f;
+                        b.velocity = stopped;
+                    }
                 }
             }
         }
@@ -201,19 +207,6 @@ namespace UnityEngine
                 Rigidbody b = self.attachedRigidbody;
                 EngineHost.SendMessage(b ? b.gameObject : self.gameObject, message, trigger ? other : (object)new Collision(other));
             }
-        }
-
-        static float At(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
-
-        static Vector3 With(Vector3 v, int i, float f)
-        {
-            if (i == 0)
-                v.x = f;
-            else if (i == 1)
-                v.y = f;
-            else
-                v.z = f;
-            return v;
         }
     }
 }
