@@ -105,7 +105,9 @@ public static class Host
                 EngineHost.Frame();
                 break;
             case "dialog":
-                if (!MobileNativePopups.Press(rest))
+                bool found = true;
+                Call(() => found = MobileNativePopups.Press(rest));
+                if (!found)
                     output.AppendLine("[Host] no dialog has a button " + rest);
                 EngineHost.Frame();
                 break;
@@ -136,7 +138,7 @@ public static class Host
         Surface held = Surfaces.Find(s => s.Go && s.Go.activeInHierarchy);
         GameObject pressed = null;
         if (held != null)
-            held.Down?.Invoke();
+            Call(held.Down);
         else if (Camera.main && Physics.Raycast(Camera.main.ScreenPointToRay(a), out RaycastHit hit))
         {
             pressed = Handler<IPointerDownHandler>(hit.collider.transform) ?? Handler<IPointerUpHandler>(hit.collider.transform);
@@ -152,19 +154,21 @@ public static class Host
             if (held != null)
             {
                 if (i == 1)
-                    held.Begin?.Invoke();
+                    Call(held.Begin);
+                // The content stays within its bounds, as in a clamped ScrollRect: from 0 to its last screen.
                 if (held.Content)
-                    held.Content.anchoredPosition += new Vector2(dx, 0);
-                held.Drag?.Invoke();
+                    held.Content.anchoredPosition = new Vector2(Mathf.Clamp(held.Content.anchoredPosition.x + dx,
+                        Math.Min(0, Screen.width - held.Content.sizeDelta.x), 0), held.Content.anchoredPosition.y);
+                Call(held.Drag);
             }
             EngineHost.Frame();
         }
         EngineHost.SetMouseButton(0, false);
         if (held != null)
         {
-            held.Up?.Invoke();
+            Call(held.Up);
             if (frames > 0)
-                held.End?.Invoke();
+                Call(held.End);
         }
         Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(Event(b)));
         EngineHost.Frame();
@@ -186,7 +190,20 @@ public static class Host
     static void Send<T>(GameObject go, Action<T> call)
     {
         if (go && Live(go.GetComponent<T>()))
-            call(go.GetComponent<T>());
+            Call(() => call(go.GetComponent<T>()));
+    }
+
+    // Calls the game as Unity's event system does: an exception is printed with its stack and the input goes on.
+    static void Call(Action call)
+    {
+        try
+        {
+            call?.Invoke();
+        }
+        catch (Exception e)
+        {
+            output.AppendLine("[Exception] " + e);
+        }
     }
 
     // `Type.Method [ARG]`: a public method, static or on the first active component of the type (`Type#N` the N-th).
@@ -221,7 +238,7 @@ public static class Host
         for (int i = 1; i <= text.Length && field.interactable; i++)
         {
             field.text = text.Substring(0, i);
-            changed();
+            Call(changed);
         }
     }
 

@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.Json;
 using Xunit;
 
-// Jobs 7 (settings), 8 (connect), 9 (level editor), 10 (upload), 16 (ads) and the editor rules they rest on.
+// The settings, connect, level editor, upload and ads jobs and the editor rules they rest on.
 public class EditorConnectTests
 {
     // Level 9 opened by its menu handler (a shortcut past its locked button) and won: the game reaches
@@ -134,6 +134,9 @@ show MenuUIHandler.ConnectLoading.activeSelf
 # first
 drag 300 1000 800 1000
 wait 1
+drag 300 1000 800 1000
+wait 1
+show MenuUIHandler.ConnectScrollPanel.anchoredPosition
 show MenuUIHandler.LetsRockButtonTxt.text
 press MenuUIHandler.ClickedLetsRock
 wait 1
@@ -169,6 +172,7 @@ show MenuUIHandler.Menu.activeSelf
         Assert.Equal("False", Game.Shown(signIn, "MenuUIHandler.ConnectLoading.activeSelf"));
         string first = Part(output, "first");
         Assert.Equal("Let's Rock", Game.Shown(first, "MenuUIHandler.LetsRockButtonTxt.text"));
+        Assert.Equal("(0.00, 0.00)", Game.Shown(first, "MenuUIHandler.ConnectScrollPanel.anchoredPosition"));
         Assert.Equal("True", Game.Shown(first, "MenuUIHandler.ConnectBtnScan.raycastTarget"));
         Assert.Equal("1", Game.Shown(first, "MenuUIHandler.ConnectBtnWeb.color.a"));
         string second = Part(output, "second");

@@ -5,8 +5,9 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The online jobs (11-15 of DESIGN.md) and the back end's failed events they rest on, each driving the example
-// host as a user does. Every launch is a new player, so connect is unlocked the game's own way each time.
+// The online jobs (my levels, web levels, a level by code or by launch link, level stats) and the back end's
+// failed events they rest on, each driving the example host as a user does. Every launch is a new player, so
+// connect is unlocked the game's own way each time.
 public class OnlineTests
 {
     // Connect opens at level 10: the guided level, levels 1 and 2, the first tutorial (double tap, drag the fall

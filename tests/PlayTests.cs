@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// The play jobs (1, 3 to 6, and what LevelSelectAndPlay leaves of 2) and the rules under them, through the example.
+// The play jobs (start, level pages, blocks, alternate view, restart, tutorials) and the rules under them, through the example.
 // A level of the test's own is played as a launch link plays one: its code is stored as an upload in the back end's
 // data folder and the game starts with that upload id as the intent's lcode (a new player plays the guided level first).
 public class PlayTests
@@ -108,8 +108,12 @@ show MenuUIHandler.ScrollPanel.anchoredPosition
 drag 300 960 900 960
 wait 1
 show MenuUIHandler.ScrollPanel.anchoredPosition
+drag 300 960 900 960
+drag 300 960 900 960
+wait 1
+show MenuUIHandler.ScrollPanel.anchoredPosition
 "));
-        Assert.Equal(new[] { -1080f, -1080f, 0f }, Values(output, "MenuUIHandler.ScrollPanel.anchoredPosition").Select(v => Vector(v)[0]));
+        Assert.Equal(new[] { -1080f, -1080f, 0f, 0f }, Values(output, "MenuUIHandler.ScrollPanel.anchoredPosition").Select(v => Vector(v)[0]));
         Assert.Equal("RGBA(1.000, 1.000, 1.000, 1.000)", Game.Shown(output, "MenuUIHandler.LevelDots[1].color"));
     }
 
