@@ -9,7 +9,7 @@ public static class ActivateDeactivateWin
 
 	public static void ChangedVal()
 	{
-		// Throws NullReferenceException when no handler is subscribed to OnClicked.
-		OnClicked();
+		// Does nothing when no handler is subscribed to OnClicked.
+		if (OnClicked != null) OnClicked();
 	}
 }
