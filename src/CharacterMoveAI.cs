@@ -207,7 +207,8 @@ public class CharacterMoveAI : MonoBehaviour {
                 if (Ch_Anim.GetCurrentAnimatorStateInfo(0).IsName("Run") && !Ch_Anim.GetBool("Falling") && !StartControling)
                 {
 					RgdBody.useGravity = false;
-					Shad.transform.parent = this.transform;
+					if (Shad != null)
+						Shad.transform.parent = this.transform;
 
                     // InitPos is the start point where the win triggers are later placed.
                     InitPos = Pos;

@@ -40,7 +40,8 @@ public class WinTrigger : MonoBehaviour {
 
 	void DisableShadow() {
 
-		PlCharAI.Shad.SetActive (false);
+		if (PlCharAI.Shad != null)
+			PlCharAI.Shad.SetActive (false);
 
 	}
 
