@@ -78,7 +78,8 @@ public class LevelManager : MonoBehaviour {
     }
 
     private void ChangeVal () {
-        if (ActivateDeactivateColorTrig.GreenSwitch && MenuUIHandler.HelpLvl2) {
+        // InsLvl2 is destroyed once the alternate view has been opened in the tutorial.
+        if (ActivateDeactivateColorTrig.GreenSwitch && MenuUIHandler.HelpLvl2 && InsLvl2 != null) {
             InsLvl2.SetActive (true);
         }
         // On level 6, turning the green switch on forces a mode toggle. DontDoZen then blocks
