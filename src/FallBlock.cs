@@ -273,6 +273,8 @@ public class FallBlock : MonoBehaviour , UnityEngine.EventSystems.IPointerDownHa
 		
 		PointerUpCondition = true ;
 		
+		PointerUpCondDone = false ;
+		
 		GbBC.size = Vector3.one * 0.95f ;
 	}
 	

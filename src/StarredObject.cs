@@ -191,8 +191,8 @@ public class StarredObject : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
                     FallBlockLayer
                 ))
                 return;
-            // We need to hit a rigidbody that is not kinematic
-            if (!hit.rigidbody || hit.rigidbody.isKinematic)
+            // We need to hit this block's own rigidbody, and it must not be kinematic
+            if (hit.rigidbody != Rgd || hit.rigidbody.isKinematic)
                 return;
 
 

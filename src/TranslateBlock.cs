@@ -139,7 +139,9 @@ public class TranslateBlock : MonoBehaviour {
 
 			Invoke ("DeActiateHelpers", 0.05f);
 			DOTween.Play( "Moving" );
-			Rgd.isKinematic = false;
+			// Back to the state Start and RevertChanges give: only an AfterMove block that has not
+			// moved yet is non-kinematic.
+			Rgd.isKinematic = !AfterMove || ifTranslated;
 		}
 		
 	}

@@ -127,11 +127,16 @@ public class TurnBlock : MonoBehaviour {
 		}
 		
 		// With no axis, the component is disabled and the popup hidden. Collision callbacks still
-		// run but cannot start a rotation.
+		// run but cannot start a rotation. An axis found again enables both.
 		if (!MoveAlongX && !MoveAlongZ) {
 			
 			enabled = false;
 			PopupObj.gameObject.SetActive (false);
+
+		} else {
+
+			enabled = true;
+			PopupObj.gameObject.SetActive (true);
 
 		}
 		

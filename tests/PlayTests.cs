@@ -90,6 +90,12 @@ wait 3
         string[] beforeRating = output.Split("[Dialog] Rate ");
         Assert.Equal(2, beforeRating.Length);
         Assert.Equal(2, Count(beforeRating[0], "[Scene] Main loaded"));
+
+        // The second text of the guided level fades in two seconds however late the robot is started.
+        string late = Game.Checked(Game.Play("wait 60\npress CharacterMoveAI.OnTouchUp\nwait 8.5\n" +
+            "show InstructionTxt#1.Text\nshow InstructionTxt#1.txt.color\nshow InstructionTxt#2.Text\nshow InstructionTxt#2.txt.color\n"));
+        string second = Game.Shown(late, "InstructionTxt#1.Text") == "sometimes, it" ? "InstructionTxt#1" : "InstructionTxt#2";
+        Assert.True(float.Parse(Game.Shown(late, second + ".txt.color").TrimEnd(')').Split(", ")[3], CultureInfo.InvariantCulture) < 0.8f);
     }
 
     [Fact]
@@ -201,6 +207,23 @@ show ActivateDeactivateWin.LevelWin
         Assert.Equal("(0.00, 0.00, 0.00)", pan[1]);
         Assert.True(Vector(Game.Shown(output, "CharacterMoveAI.transform.position"))[0] > 4);
         Assert.Equal("True", Game.Shown(output, "ActivateDeactivateWin.LevelWin"));
+
+        // A starred block dragged beside a turn block that had no axis; a second starred block, a fall block left
+        // alone through two visits and a carrying translate block.
+        string again = PlayMade("1010 000 02103 031039 04003 04004 .04104 .07001 090018 060010263", DoubleTap + @"wait 2
+dragworld 4 1.5 4 4 1.5 2.7 1
+wait 1
+show StarredObject#2.m_SpringJoint" + DoubleTap + @"wait 2
+show TurnBlock.enabled
+show TurnBlock.PopupObj.localScale
+show TranslateBlock.Rgd.isKinematic" + DoubleTap + @"wait 2
+show FallBlock.Rgd.isKinematic
+");
+        Assert.Equal("null", Game.Shown(again, "StarredObject#2.m_SpringJoint"));
+        Assert.Equal("True", Game.Shown(again, "TurnBlock.enabled"));
+        Assert.Equal("(1.00, 1.00, 1.00)", Game.Shown(again, "TurnBlock.PopupObj.localScale"));
+        Assert.Equal("True", Game.Shown(again, "TranslateBlock.Rgd.isKinematic"));
+        Assert.Equal("True", Game.Shown(again, "FallBlock.Rgd.isKinematic"));
     }
 
     // The robot is teleported onto an island where it can only turn in place.
