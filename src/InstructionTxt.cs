@@ -65,9 +65,8 @@ public class InstructionTxt : MonoBehaviour {
 		}
 		
 		if (StartFading){			
-			// Elapsed time is divided by the start time, so how fast it fades depends on when the
-			// fade began. Starting at 10 s, the alpha reaches 0 about 2 s later.
-			val = (Time.time - initTime) / initTime * 5 ;
+			// The alpha reaches 0 two seconds after the fade began.
+			val = (Time.time - initTime) * 0.5f ;
 			
 			txt.color = new Color(txt.color.r , txt.color.g , txt.color.b , 1 - val);
 			
@@ -94,7 +93,7 @@ public class InstructionTxt : MonoBehaviour {
 			}
 		}
 		
-		else if (count == Text.Length - 1){
+		if (count == Text.Length - 1){
 			CancelInvoke("TypeIn");
 		}
 		
