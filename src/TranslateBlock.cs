@@ -69,7 +69,7 @@ public class TranslateBlock : MonoBehaviour {
 
 		HelperB.transform.parent = transform.parent;
 		HelperL.transform.parent = transform.parent;
-		HelperL.SetPosition (0, transform.localPosition);
+		HelperL.SetPosition (0, transform.position);
 		HelperL.SetPosition (1, TranslateValue);
 
 		HelperB.SetActive (false);
@@ -89,7 +89,7 @@ public class TranslateBlock : MonoBehaviour {
 
 			HelperB.SetActive (true);
 			HelperL.gameObject.SetActive (true);
-			HelperL.SetPosition (0, transform.localPosition);
+			HelperL.SetPosition (0, transform.position);
 
 		}
 
@@ -137,6 +137,7 @@ public class TranslateBlock : MonoBehaviour {
 
 			}
 
+			CancelInvoke ("ActiateHelpers");
 			Invoke ("DeActiateHelpers", 0.05f);
 			DOTween.Play( "Moving" );
 			// Back to the state Start and RevertChanges give: only an AfterMove block that has not
@@ -175,7 +176,8 @@ public class TranslateBlock : MonoBehaviour {
 
 	void OnCollisionExit (Collision coll) {
 
-		if (coll.gameObject.tag == "Player" && AfterMove && !DontWork && !OnChangeMode.IfZen) {
+		// Pl is set at the first step off, so the move is scheduled only once.
+		if (coll.gameObject.tag == "Player" && AfterMove && Pl == null && !DontWork && !OnChangeMode.IfZen) {
 
 			Pl = coll.transform;
 
@@ -298,7 +300,7 @@ public class TranslateBlock : MonoBehaviour {
 		}
 
 		Destroy (HelperB);
-		Destroy (HelperL);
+		Destroy (HelperL.gameObject);
 
 		ifTranslated = true;
 		// Kinematic from here on, so the block stays at its target.
