@@ -42,7 +42,7 @@ public class PlatformMark : MonoBehaviour
 		HelperL = (Instantiate(HelperLine, TeleportPosition, Quaternion.identity) as GameObject).GetComponent<LineRenderer>();
 		HelperB.transform.parent = transform.parent;
 		HelperL.transform.parent = transform.parent;
-		HelperL.SetPosition(0,transform.localPosition);
+		HelperL.SetPosition(0,transform.position);
 		HelperL.SetPosition(1,TeleportPosition);
 		HelperB.SetActive(false);
 		HelperL.gameObject.SetActive(false);
@@ -73,6 +73,7 @@ public class PlatformMark : MonoBehaviour
 			}
 			else
 			{
+				CancelInvoke("ActiateHelpers");
 				Invoke("DeActiateHelpers",0.05f);
 			}
 		}
