@@ -148,8 +148,8 @@ public class FallBlock : MonoBehaviour , UnityEngine.EventSystems.IPointerDownHa
 	
 			if (!Physics.Raycast(mainCamera.ScreenPointToRay(Input.mousePosition).origin, mainCamera.ScreenPointToRay(Input.mousePosition).direction, out hit, 100, FallBlockLayer)) return;
 	
-			// Blocks that have already settled as kinematic cannot be dragged.
-			if (!hit.rigidbody || hit.rigidbody.isKinematic) return;
+			// Only this block's own body is dragged here; once settled as kinematic it cannot be.
+			if (hit.rigidbody != Rgd || hit.rigidbody.isKinematic) return;
 	
 			// One dragger object is made and kept for reuse on later drags.
 			if (!m_SpringJoint){
@@ -287,6 +287,8 @@ public class FallBlock : MonoBehaviour , UnityEngine.EventSystems.IPointerDownHa
 				Invoke("ShowBlock" , 0.8f);
 			}
 			else {
+				CancelInvoke("ShowBlock");
+				
 				GbBC.size = Vector3.one ;
 				
 				Rgd.isKinematic = false ;

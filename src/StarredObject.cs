@@ -128,6 +128,7 @@ public class StarredObject : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
             }
             else
             {
+                CancelInvoke("ChangeApper");
                 Rend.material = InitMat;
                 GbBC.size = Vector3.one;
                 Rgd.isKinematic = false;
