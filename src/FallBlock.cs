@@ -109,8 +109,8 @@ public class FallBlock : MonoBehaviour , UnityEngine.EventSystems.IPointerDownHa
 	}
 	
 	/// <summary>
-	/// Runs once for each release; PointerUpCondDone keeps the repeated Invoke calls from Update
-	/// from redoing it.
+	/// Runs once for each release and each showing in Zen mode; PointerUpCondDone keeps the
+	/// repeated Invoke calls from Update from redoing it.
 	/// </summary>
 	void PointerUpCond(){
 		if (!PointerUpCondDone){
