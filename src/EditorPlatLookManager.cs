@@ -189,7 +189,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 				Gb4.SetActive(false);
 				
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				
 				Marker.gameObject.SetActive(true);
 				
@@ -209,7 +209,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 				Gb4.SetActive(false);
 			
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.gameObject.SetActive(false);
 				
 				Marker.sprite = Ring ;
@@ -228,7 +228,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 				Gb4.SetActive(false);
 			
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.gameObject.SetActive(true);
 				// AttrA indexes BtnMark and must be within its length.
 				Marker.sprite = BtnMark[AttrA] ;
@@ -248,7 +248,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 				Gb4.SetActive(true);
 				
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.gameObject.SetActive(true);
 				Marker.sprite = Ring ;
 				Rend.material = NormalMat ;
@@ -265,11 +265,9 @@ public class EditorPlatLookManager : MonoBehaviour {
 		
 				Gb4.SetActive(false);
 				
-				// This subtracts from the scale instead of setting it, so each redraw with TypA 5
-				// makes the tile thinner by another half unit on z, unless TypB then resets the
-				// scale.
-				transform.localScale -= Vector3.forward/2;
-				transform.position = Pos + Vector3.up * 0.25f;
+				// The tile is half a unit thick on z, however often it is redrawn.
+				transform.localScale = Vector3.one - Vector3.forward/2;
+				transform.localPosition = Pos + Vector3.up * 0.25f;
 				Marker.gameObject.SetActive(true);
 				Marker.sprite = Ring ;
 				Rend.material = NormalMat ;
@@ -287,7 +285,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 				Gb4.SetActive(false);
 			
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.gameObject.SetActive(true);
 				Marker.sprite = Ring ;
 				Rend.material = FallBlockMat ;
@@ -305,7 +303,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 				Gb4.SetActive(false);
 			
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;		
+				transform.localPosition = Pos ;		
 				Marker.gameObject.SetActive(true);
 				Marker.sprite = TurnMark ;
 				Rend.material = DarkMat;
@@ -339,7 +337,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 			case 1:
 				HelperCube.SetActive(false);
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.transform.localPosition = NormalPos ;
 				Mark2.transform.localPosition = NormalPos;
 				Reflection.transform.localPosition = Normal;
@@ -355,7 +353,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 			case 2:
 				HelperCube.SetActive(false);
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.transform.localPosition = NormalPos ;
 				Mark2.transform.localPosition = NormalPos;
 				Reflection.transform.localPosition = Normal;
@@ -370,7 +368,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 			case 3:
 				HelperCube.SetActive(false);
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.transform.localPosition = NormalPos ;
 				Mark2.transform.localPosition = NormalPos;
 				Reflection.transform.localPosition = Normal;
@@ -385,7 +383,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 			case 4:
 				HelperCube.SetActive(false);
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.transform.localPosition = NormalPos ;
 				Mark2.transform.localPosition = NormalPos;
 				Reflection.transform.localPosition = Normal;
@@ -405,7 +403,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 				// tile.
 				HelperCube.transform.localScale = new Vector3(1.01f , 1.01f , AttrB.y + 0.01f);
 				transform.localScale = new Vector3(1 , 1 , AttrB.x);
-				transform.position = Pos + Vector3.down * 0.5f;
+				transform.localPosition = Pos + Vector3.down * 0.5f;
 				Marker.transform.localPosition = TjorPos ;
 				Mark2.transform.localPosition = TjorPos;
 				Reflection.transform.localPosition = TjorNorm;
@@ -420,7 +418,7 @@ public class EditorPlatLookManager : MonoBehaviour {
 			case 6:
 				HelperCube.SetActive(false);
 				transform.localScale = Vector3.one;
-				transform.position = Pos ;
+				transform.localPosition = Pos ;
 				Marker.transform.localPosition = NormalPos ;
 				Mark2.transform.localPosition = NormalPos;
 				Reflection.transform.localPosition = Normal;

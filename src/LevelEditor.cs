@@ -222,6 +222,7 @@ public class LevelEditor : MonoBehaviour
 		LvlData.Clear();
 		InitDirectionMan.SetActive(false);
 		InitAngleMark.localEulerAngles       = new Vector3(45, 0, 225);
+		Dir                                  = 1;
 		InputPos.anchoredPosition            = new Vector2(50, -160);
 		EraserTool.anchoredPosition          = new Vector2(-60, -160);
 		CameraPanTarget.position             = new Vector3(1, -1, 0);
@@ -1626,6 +1627,7 @@ public class LevelEditor : MonoBehaviour
 		Texture2D Tex = new Texture2D(Width, Height / 2, TextureFormat.RGB24, false);
 		Tex.ReadPixels(new Rect(0, Height/4, Width, Height / 2), 0, 0);
 		Tex.Apply();
+		if (BackendHelper.LastScreenshot != null) { Destroy(BackendHelper.LastScreenshot); }
 		BackendHelper.LastScreenshot = Tex;
 	}
 

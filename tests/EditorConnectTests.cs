@@ -230,6 +230,22 @@ show LevelEditor.EditorLvl.gameObject.activeSelf
 show LevelEditor.LvlData.Count
 show DrawEnvironment.transform.childCount
 show LevelManager.enabled
+# restart
+press LevelEditor.MenuButtonPressed
+press LevelEditor.MenuButtonRestartLevelCreation
+wait 1
+tapworld 2 0 2
+wait 1
+press LevelEditor.DoneInitializing
+wait 1
+press LevelEditor.ToolbarBtnPressed 1
+press LevelEditor.SelectTypeB 5
+press LevelEditor.OnPressedInputAttrBX
+press LevelEditor.ToolbarBtnPressed 5
+show LevelEditor.LvlData[1].Gb.transform.localScale
+press LevelEditor.Action
+wait 2
+show DrawEnvironment.LevelCode
 ");
         string play = Part(output, "play");
         Assert.Equal(RingCode + " 042031", Game.Shown(play, "DrawEnvironment.LevelCode"));
@@ -243,6 +259,11 @@ show LevelManager.enabled
         Assert.Equal("9", Game.Shown(edit, "LevelEditor.LvlData.Count"));
         Assert.Equal("0", Game.Shown(edit, "DrawEnvironment.transform.childCount"));
         Assert.Equal("False", Game.Shown(edit, "LevelManager.enabled"));
+        // A restart shows the start direction left again, and the level code says so; a block turned
+        // from a stretched step to type A 5 is half a unit thick.
+        string restart = Part(output, "restart");
+        Assert.Equal("(1.00, 1.00, 0.50)", Game.Shown(restart, "LevelEditor.LvlData[1].Gb.transform.localScale"));
+        Assert.StartsWith("2010 ", Game.Shown(restart, "DrawEnvironment.LevelCode"));
     }
 
     [Fact]
