@@ -1,6 +1,7 @@
 // The program's start: `--extra key=value` options become the launching intent's extras (lcode, lname,
 // uploadedby), `--remote key=true|false` remote settings (AllowConnect), `--account ID=NAME` the Facebook
-// account that signs in, `--data DIR` the folder where the stand-in back end keeps its levels between runs;
+// account that signs in, `--data DIR` the folder where the stand-in back end keeps its levels between runs,
+// `--shortener URL` the URL shortener's address (default: the local endpoint);
 // then the game runs the commands read from standard input, one a line, until it ends.
 using System;
 using System.Collections.Generic;
@@ -26,6 +27,8 @@ public static class Program
                 StandInAccount.UserId = account[0];
                 StandInAccount.UserName = account[1];
             }
+            else if (args[i] == "--shortener")
+                SceneBuilder.Shortener = args[++i];
             else if (args[i] == "--remote")
             {
                 string[] setting = args[++i].Split('=');

@@ -8,6 +8,8 @@ using UnityEngine.UI;
 public static partial class SceneBuilder
 {
     static int block, fallBlock, player;
+    // The URL shortener's address (`--shortener`); null: the local endpoint's.
+    public static string Shortener;
 
     public static void Build()
     {
@@ -184,7 +186,7 @@ public static partial class SceneBuilder
         GameObject backend = Go("Backend");
         Add<GameSparksUnity>(backend);
         Add<BackendHelper>(backend);
-        BackendHelper.ShortenerAddress = GameSparks.StandIn.LocalEndpoint.ShortenerUrl;
+        BackendHelper.ShortenerAddress = Shortener ?? GameSparks.StandIn.LocalEndpoint.ShortenerUrl;
         BackendHelper.GraphAddress = GameSparks.StandIn.LocalEndpoint.GraphUrl;
     }
 

@@ -527,8 +527,14 @@ public class BackendHelper : MonoBehaviour
         {
             LastUploadID = msg.BaseData.GetString("uploadId");
             // ShortenURL skips the first 15 characters of the short link and keeps the next 6 as
-            // the level code. A null result from ShortenURL throws here.
-            LastUploadURI = ShortenURL("http://levels.example/level/#code=" + LastUploadID).Substring(15, 6);
+            // the level code. A failed or too short result fails the upload.
+            string ShortURL = ShortenURL("http://levels.example/level/#code=" + LastUploadID);
+            if (ShortURL == null || ShortURL.Length < 21)
+            {
+                OnUploadFailed();
+                return;
+            }
+            LastUploadURI = ShortURL.Substring(15, 6);
 
             UploadingScreenshot = true;
 

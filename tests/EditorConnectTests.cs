@@ -302,6 +302,19 @@ wait 3
         Assert.Equal(RingCode, File.ReadAllText(Path.Combine(uploads, level.GetProperty("LvlID").GetString())));
         byte[] thumb = File.ReadAllBytes(Path.Combine(uploads, level.GetProperty("Thumbnail").GetString()));
         Assert.Equal("PNG", Encoding.ASCII.GetString(thumb, 1, 3));
+        // With the URL shortener failing, the upload fails and says so.
+        string failed = Run(Ring + @"
+press LevelEditor.Action
+wait 2
+press CharacterMoveAI.OnTouchUp
+wait 15
+type LevelEditor.UploadNameTxt Ring
+press LevelEditor.DoUpload
+wait 3
+show LevelEditor.LoadingError.activeSelf
+", "--shortener", "http://127.0.0.1:1/");
+        Assert.Equal("True", Game.Shown(failed, "LevelEditor.LoadingError.activeSelf"));
+        Assert.DoesNotContain("Level Added", failed);
     }
 
     [Fact]
