@@ -159,6 +159,8 @@ public class BackendHelper : MonoBehaviour
         {
             string bannerID = "YOUR_BANNER_AD_UNIT_ID";
             AdRequest request = new AdRequest.Builder().Build();
+            if (BannerAd != null)
+                BannerAd.Destroy();
             BannerAd = new BannerView(bannerID, AdSize.SmartBanner, AdPosition.Bottom);
 
             BannerAd.LoadAd(request);

@@ -358,6 +358,7 @@ show LevelManager.CurLvlIndex
         string escape = Part(output, "escape");
         Assert.Contains("[Ads] interstitial shown", escape);
         Assert.Contains("[Ads] banner shown", escape);
+        Assert.Contains("[Ads] banner destroyed", escape);
         string replay = Part(output, "replay level 2");
         Assert.DoesNotContain("[Ads] interstitial", replay);
         Assert.Equal("3", Game.Shown(replay, "LevelManager.CurLvlIndex"));

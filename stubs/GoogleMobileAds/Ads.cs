@@ -61,6 +61,11 @@ namespace GoogleMobileAds.Api
         {
             Debug.Log("[Ads] banner hidden");
         }
+
+        public void Destroy()
+        {
+            Debug.Log("[Ads] banner destroyed");
+        }
     }
 
     public class InterstitialAd
