@@ -432,9 +432,9 @@ public class BackendHelper : MonoBehaviour
                 }
                 else
                 {
-                    // A failed request for the screenshot URL still raises the completed event,
-                    // not the failed one.
-                    OnScreenUploadCompleted();
+                    // A failed request for the screenshot URL fails the level upload.
+                    UploadingScreenshot = false;
+                    OnUploadFailed();
                 }
             });
     }
@@ -456,7 +456,8 @@ public class BackendHelper : MonoBehaviour
         yield return w;
         if (w.error != null)
         {
-            OnScreenUploadFailed();
+            UploadingScreenshot = false;
+            OnUploadFailed();
         }
     }
 
