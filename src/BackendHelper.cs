@@ -94,6 +94,12 @@ public class BackendHelper : MonoBehaviour
             instance = this;
 
             DontDestroyOnLoad(this.gameObject);
+
+            //Check if GS is Available
+            GS.GameSparksAvailable += (bool available) =>
+            {
+               IfAvailable = available;
+            };
         }
         else
         {
@@ -610,6 +616,7 @@ public class BackendHelper : MonoBehaviour
             // from Unity callbacks.
             HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
             string responseResult = new StreamReader(httpResponse.GetResponseStream()).ReadToEnd();
+            httpResponse.Close();
 
             // The pattern takes the "id" value from the JSON response. Because ".+" is greedy, the
             // match runs to the last quote on the line.
@@ -725,16 +732,11 @@ public class BackendHelper : MonoBehaviour
         return false;
     }
 
+    //Set by the availability handler that Awake adds
+    static bool IfAvailable = false;
+
     public static bool IfGSAvailable()
     {
-        bool IfAvailable = false;
-
-        //Check if GS is Available
-        GS.GameSparksAvailable = (bool available) =>
-        {
-           IfAvailable = available;
-        };
-
         return IfAvailable;
     }
 
