@@ -574,7 +574,7 @@ public class MenuUIHandler : MonoBehaviour
             float Attempts = (float)lvl.GetInt("Attempts");
             // This is the completion percentage, rounded to one decimal on the next line. For
             // example, 2 successes in 3 attempts is 66.666, which becomes 66.7.
-            float CompRatio = Success / Attempts * 100;
+            float CompRatio = Attempts > 0 ? Success / Attempts * 100 : 0;
             CompRatio = Mathf.Round(CompRatio * 10) / 10;
 
             GameObject LvlItem = Instantiate(AllLevelPanel, AllLevelPanel.transform.position, Quaternion.identity);
