@@ -330,8 +330,10 @@ public class CharacterMoveAI : MonoBehaviour {
             CheckingStuckTimesRotated = 0;
         } else
 		{
-			// Resets the reference to a far point so a stale position cannot match the next check.
+			// Resets the reference to a far point so a stale position cannot match the next check,
+			// and the turn count, so only turns made during one check count.
 			TempPos = new Vector3(60.0f, 60.0f, 60.0f);
+			CheckingStuckTimesRotated = 0;
 		}
 	}
 

@@ -118,6 +118,6 @@ public static class ActivateDeactivateColorTrig
 	/// </summary>
 	public static void ChangedVal()
 	{
-		OnClicked();
+		if (OnClicked != null) OnClicked();
 	}
 }

@@ -11,8 +11,8 @@ public static class StaticBlockOpt
     public static event ClickAction OnClicked;
     public static void ChangedVal()
     {
-        // Throws if there are no subscribers, because the event is invoked without a null check.
-        OnClicked();
+        // Does nothing when there are no subscribers.
+        if (OnClicked != null) OnClicked();
     }
 }
 

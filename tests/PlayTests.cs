@@ -382,7 +382,7 @@ show CharacterMoveAI.enabled
         Assert.Equal("False", Game.Shown(shortWay, "CharacterMoveAI.enabled"));
 
         string longWay = PlayMade("1000 000 0000103011 002 003 004 005", Pace);
-        Assert.True(int.Parse(Game.Shown(longWay, "CharacterMoveAI.CheckingStuckTimesRotated")) > 3);
+        Assert.True(int.Parse(Game.Shown(longWay, "CharacterMoveAI.CheckingStuckTimesRotated")) <= 3);
         Assert.True(Vector(Game.Shown(longWay, "CharacterMoveAI.transform.position"))[2] >= 2);
         Assert.Equal("True", Game.Shown(longWay, "CharacterMoveAI.enabled"));
     }
