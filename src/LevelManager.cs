@@ -178,6 +178,7 @@ public class LevelManager : MonoBehaviour {
         BackendHelper.ParsedCode = string.Empty;
         BackendHelper.ParsedName = string.Empty;
         BackendHelper.ParsedSub = string.Empty;
+        MenuUIHandler.HelpLvl2 = false;
         CamTransition.BackgroundColorExit = Color.black;
         CamTransition.UpdateTransitionsColor ();
         CamTransition.TransitionExit ();

@@ -25,12 +25,13 @@ show InstructionTxt.txt.text
 dragworld 5 0 6 5 0 7.3 1
 wait 1" + DoubleTap + @"wait 12
 ";
-    const string ThroughSecondTutorial = @"
+    const string ToSecondTutorial = @"
 press CharacterMoveAI.OnTouchUp
 wait 12
 press CharacterMoveAI.OnTouchUp
 wait 12
-press CharacterMoveAI.OnTouchUp
+";
+    const string ThroughSecondTutorial = ToSecondTutorial + @"press CharacterMoveAI.OnTouchUp
 wait 6
 show InstructionTxt.txt.text
 press SwitchBlockPopup#1.OnPressed
@@ -326,7 +327,7 @@ show Platform#2.gameObject.layer
         Assert.Equal(new[] { "True", "False" }, Values(output, "ActivateDeactivateColorTrig.GreenSwitch"));
     }
 
-    // Escape in the first tutorial, then level 2 resumes it; on to level 10 and past it.
+    // Escape in each tutorial, then the level before resumes it; on to level 10 and past it.
     [Fact]
     public void Progress_TutorialStatesSavedLevelUnlockDialogAndPastTheLastLevel()
     {
@@ -342,7 +343,13 @@ show LevelManager.HelpLvl
 show LevelManager.CurLvlIndex
 " + FirstTutorial + @"
 show PlayerPrefs.CurLvl
-" + ThroughSecondTutorial + string.Concat(Enumerable.Repeat("press CharacterMoveAI.OnTouchUp\nwait 14\n", 5)) + @"
+" + ToSecondTutorial + @"key Escape
+wait 3
+press MenuUIHandler.OpenLevel 4
+wait 3
+show PlayerPrefs.PlayedHelp2
+show LevelManager.CurLvlIndex
+" + ThroughSecondTutorial.Substring(ToSecondTutorial.Length) + string.Concat(Enumerable.Repeat("press CharacterMoveAI.OnTouchUp\nwait 14\n", 5)) + @"
 show PlayerPrefs.CurLvl
 dialog Okay
 press CharacterMoveAI.OnTouchUp
@@ -356,10 +363,11 @@ show MenuUIHandler.LevelButtons[9].enabled
         Assert.Equal("True", Game.Shown(output, "MenuUIHandler.LevelButtons[1].enabled"));
         Assert.Equal("False", Game.Shown(output, "MenuUIHandler.LevelButtons[2].enabled"));
         Assert.Equal("True", Game.Shown(output, "LevelManager.HelpLvl"));
-        Assert.Equal("3", Game.Shown(output, "LevelManager.CurLvlIndex"));
+        Assert.Equal(new[] { "3", "5" }, Values(output, "LevelManager.CurLvlIndex"));
+        Assert.Equal("2", Game.Shown(output, "PlayerPrefs.PlayedHelp2"));
         Assert.Equal(1, Count(output, "[Dialog] Connect Mode Unlocked"));
         Assert.True(output.IndexOf("[Dialog] Connect Mode Unlocked") < output.IndexOf("{currentlevel=10}"));
-        Assert.Equal(4, Count(output, "[Scene] Main loaded"));
+        Assert.Equal(5, Count(output, "[Scene] Main loaded"));
         Assert.Equal("True", Game.Shown(output, "MenuUIHandler.Menu.activeSelf"));
         Assert.Equal("False", Game.Shown(output, "MenuUIHandler.IfConnectLocked"));
         Assert.Equal("True", Game.Shown(output, "MenuUIHandler.LevelButtons[9].enabled"));
