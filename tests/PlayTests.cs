@@ -31,7 +31,7 @@ wait 12
 press CharacterMoveAI.OnTouchUp
 wait 12
 ";
-    const string ThroughSecondTutorial = ToSecondTutorial + @"press CharacterMoveAI.OnTouchUp
+    const string SecondTutorial = @"press CharacterMoveAI.OnTouchUp
 wait 6
 show InstructionTxt.txt.text
 press SwitchBlockPopup#1.OnPressed
@@ -45,6 +45,7 @@ show LevelManager.HelpHighlighter.activeSelf" + DoubleTap + @"wait 1
 press CharacterMoveAI.OnTouchUp
 wait 12
 ";
+    const string ThroughSecondTutorial = ToSecondTutorial + SecondTutorial;
 
     static string PlayMade(string level, string commands) => Game.Checked(PlayMadeUnchecked(level, commands));
 
@@ -93,10 +94,9 @@ wait 3
         Assert.Equal(2, Count(beforeRating[0], "[Scene] Main loaded"));
 
         // The second text of the guided level fades in two seconds however late the robot is started.
-        string late = Game.Checked(Game.Play("wait 60\npress CharacterMoveAI.OnTouchUp\nwait 8.5\n" +
-            "show InstructionTxt#1.Text\nshow InstructionTxt#1.txt.color\nshow InstructionTxt#2.Text\nshow InstructionTxt#2.txt.color\n"));
-        string second = Game.Shown(late, "InstructionTxt#1.Text") == "sometimes, it" ? "InstructionTxt#1" : "InstructionTxt#2";
-        Assert.True(float.Parse(Game.Shown(late, second + ".txt.color").TrimEnd(')').Split(", ")[3], CultureInfo.InvariantCulture) < 0.8f);
+        string late = Game.Checked(Game.Play("wait 60\npress CharacterMoveAI.OnTouchUp\nwait 8.5\nshow InstructionTxt.Text\nshow InstructionTxt.txt.color\n"));
+        Assert.StartsWith("sometimes, it", Game.Shown(late, "InstructionTxt.Text"));
+        Assert.True(float.Parse(Game.Shown(late, "InstructionTxt.txt.color").TrimEnd(')').Split(", ")[3], CultureInfo.InvariantCulture) < 0.8f);
     }
 
     [Fact]
@@ -349,7 +349,7 @@ press MenuUIHandler.OpenLevel 4
 wait 3
 show PlayerPrefs.PlayedHelp2
 show LevelManager.CurLvlIndex
-" + ThroughSecondTutorial.Substring(ToSecondTutorial.Length) + string.Concat(Enumerable.Repeat("press CharacterMoveAI.OnTouchUp\nwait 14\n", 5)) + @"
+" + SecondTutorial + string.Concat(Enumerable.Repeat("press CharacterMoveAI.OnTouchUp\nwait 14\n", 5)) + @"
 show PlayerPrefs.CurLvl
 dialog Okay
 press CharacterMoveAI.OnTouchUp
