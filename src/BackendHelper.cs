@@ -451,9 +451,7 @@ public class BackendHelper : MonoBehaviour
         // LastScreenshot must already be set.
         yield return new WaitForEndOfFrame();
 
-        byte[] bytes;
-
-        bytes = LastScreenshot.EncodeToPNG();
+        byte[] bytes = LastScreenshot.EncodeToPNG();
 
         WWWForm form = new WWWForm();
         form.AddBinaryData("file", bytes, "Screen_" + ID, "image/png");

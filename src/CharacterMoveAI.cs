@@ -72,9 +72,7 @@ public class CharacterMoveAI : MonoBehaviour {
 
 		RgdBody = gameObject.GetComponent<Rigidbody> ();
 
-		float CurrentY = transform.position.y;
-
-		ShadowGroundOffset = CurrentY - 0.95f;
+		ShadowGroundOffset = transform.position.y - 0.95f;
 
 		transform.position += Vector3.up * 5; //Needed so the other script can work
 
@@ -102,7 +100,7 @@ public class CharacterMoveAI : MonoBehaviour {
 			Ch_Trigger.Add (new Trigger (false));
 
 		if (Shadow != null)
-			Shad = Instantiate (Shadow, new Vector3 (transform.position.x, ShadowGroundOffset, transform.position.z), Shadow.transform.rotation) as GameObject;
+			Shad = Instantiate (Shadow, new Vector3 (transform.position.x, ShadowGroundOffset, transform.position.z), Shadow.transform.rotation);
 	}
 
 	void OnDrawGizmosSelected() 
@@ -293,10 +291,10 @@ public class CharacterMoveAI : MonoBehaviour {
 	{
 		// Four triggers 0.4 around the start point, 0.4 below it; the last two are rotated 90
 		// degrees about y because they sit on the z sides.
-		WinTrigger [0] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x + 0.4f, InitPos.y - 0.4f, InitPos.z), Quaternion.identity) as GameObject;
-		WinTrigger [1] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x - 0.4f, InitPos.y - 0.4f, InitPos.z), Quaternion.identity) as GameObject;
-		WinTrigger [2] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x, InitPos.y - 0.4f, InitPos.z + 0.4f), new Quaternion (0, 1, 0, 1)) as GameObject;
-		WinTrigger [3] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x, InitPos.y - 0.4f, InitPos.z - 0.4f), new Quaternion (0, 1, 0, 1)) as GameObject;
+		WinTrigger [0] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x + 0.4f, InitPos.y - 0.4f, InitPos.z), Quaternion.identity);
+		WinTrigger [1] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x - 0.4f, InitPos.y - 0.4f, InitPos.z), Quaternion.identity);
+		WinTrigger [2] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x, InitPos.y - 0.4f, InitPos.z + 0.4f), new Quaternion (0, 1, 0, 1));
+		WinTrigger [3] = Instantiate (TriggerPrefab, new Vector3 (InitPos.x, InitPos.y - 0.4f, InitPos.z - 0.4f), new Quaternion (0, 1, 0, 1));
 
 		WinTrigger [0].transform.parent = Environment;
 		WinTrigger [1].transform.parent = Environment;

@@ -93,13 +93,13 @@ public class EditorPlatLookManager : MonoBehaviour {
 		
 		ReflecRend = Reflection.GetComponent<MeshRenderer>();
 		
-		Gb1 = (GameObject)Instantiate(Block , transform.position + Vector3.left , Block.transform.rotation) ;
+		Gb1 = Instantiate(Block , transform.position + Vector3.left , Block.transform.rotation) ;
 		
-		Gb2 = (GameObject)Instantiate(Block , transform.position + Vector3.right , Block.transform.rotation) ;
+		Gb2 = Instantiate(Block , transform.position + Vector3.right , Block.transform.rotation) ;
 		
-		Gb3 = (GameObject)Instantiate(Block , transform.position + Vector3.forward , Block.transform.rotation) ;
+		Gb3 = Instantiate(Block , transform.position + Vector3.forward , Block.transform.rotation) ;
 		
-		Gb4 = (GameObject)Instantiate(Block , transform.position + Vector3.back , Block.transform.rotation) ;
+		Gb4 = Instantiate(Block , transform.position + Vector3.back , Block.transform.rotation) ;
 		
 		Gb1.transform.parent = transform ;
 		

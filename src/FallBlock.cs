@@ -157,7 +157,7 @@ public class FallBlock : MonoBehaviour , UnityEngine.EventSystems.IPointerDownHa
 				
 				go.transform.parent = LvlMan.Env.transform ;
 
-				Rigidbody body = go.AddComponent<Rigidbody>() as Rigidbody;
+				Rigidbody body = go.AddComponent<Rigidbody>();
 			
 				m_SpringJoint = go.AddComponent<SpringJoint>();
 			
@@ -202,9 +202,7 @@ public class FallBlock : MonoBehaviour , UnityEngine.EventSystems.IPointerDownHa
 		m_SpringJoint.connectedBody.angularDrag = k_AngularDrag;
 	
 
-		Camera Cam ;
-	
-		Cam = FindCamera();
+		Camera Cam = FindCamera();
 		
 		// Clearing the last tap time on the level manager keeps the drag from counting toward a
 		// double tap.

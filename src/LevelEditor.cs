@@ -628,7 +628,7 @@ public class LevelEditor : MonoBehaviour
 			Vector3 PanTrgBlockPos       = Pan.transform.position;
 			// The pan point snaps to the nearest cell within 0..29. x and z are then swapped into
 			// editor axes before aligning.
-			Vector3 FinalPos             = new Vector3((float)Mathf.Clamp(Mathf.RoundToInt(PanTrgBlockPos.x), 0, 29), (float)Mathf.Clamp(Mathf.RoundToInt(PanTrgBlockPos.z) , 0, 29), PanTrgBlockPos.y);
+			Vector3 FinalPos             = new Vector3(Mathf.Clamp(Mathf.RoundToInt(PanTrgBlockPos.x), 0, 29), Mathf.Clamp(Mathf.RoundToInt(PanTrgBlockPos.z) , 0, 29), PanTrgBlockPos.y);
 			FinalPos                     = AlignNewPos(new Vector3(FinalPos.x, FinalPos.z, FinalPos.y));
 			FinalPos                     = new Vector3(FinalPos.x, FinalPos.z, -FinalPos.y - 0.01f);
 			SelectionCube.DOLocalMove(FinalPos, 0.5f);
@@ -872,7 +872,7 @@ public class LevelEditor : MonoBehaviour
 							// LvlData index 0.
 							if (!IfInitialized)
 							{
-								Vector3 StartPos        = new Vector3(OldPos.x, (float)Mathf.RoundToInt((float)OldPos.y), OldPos.z);
+								Vector3 StartPos        = new Vector3(OldPos.x, Mathf.RoundToInt(OldPos.y), OldPos.z);
 								GameObject Placed       = Instantiate(StartBlock, StartPos, Block.transform.rotation);
 								LvlData.Add(new EditorLvlInfo(StartPos, 0, 0));
 								Placed.transform.parent = EditorLvl;
@@ -1309,7 +1309,7 @@ public class LevelEditor : MonoBehaviour
 	/// </summary>
 	private Vector3 AlignNewPos(Vector3 Pos)
 	{
-		Pos                 = new Vector3((float)Mathf.RoundToInt(Pos.x), (float)Mathf.RoundToInt(Pos.y), (float)Mathf.RoundToInt(Pos.z));
+		Pos                 = new Vector3(Mathf.RoundToInt(Pos.x), Mathf.RoundToInt(Pos.y), Mathf.RoundToInt(Pos.z));
 		for (int i = 0; i < LvlData.Count; i++)
 		{
 			if (LvlData[i].Position == Pos)
@@ -1482,7 +1482,7 @@ public class LevelEditor : MonoBehaviour
 				// Type A values above 3 always use AttrA 3. Otherwise the colour attribute shifts
 				// the type digit: TypA 3 with AttrA 2 writes "4".
 				int    AttrA         = TypA > 3 ? 3 : LvlData[i].AttrA;
-				string AditBlockA    = TypA == 0 || TypA == 1 ? string.Empty : "" + ((TypA) + AttrA - 1) ;
+				string AditBlockA    = TypA == 0 || TypA == 1 ? string.Empty : "" + (TypA + AttrA - 1) ;
 				string AdditBlockB   = string.Empty;
 				Vector2 AttrB        = LvlData[i].AttrB;
 				Vector3 Trg          = LvlData[i].Target;

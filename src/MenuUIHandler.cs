@@ -136,7 +136,7 @@ public class MenuUIHandler : MonoBehaviour
 
         LogoImg = LogoAnim.GetComponent<Image>();
 
-        InitLogoColor = (LogoImg).color;
+        InitLogoColor = LogoImg.color;
 
         Width = Canvas.GetComponent<RectTransform>().sizeDelta.x;
         LogoInitPosY = LogoAnim.transform.localPosition.y;

@@ -66,7 +66,7 @@ public class PlatLookManager : MonoBehaviour
 			Shadow.GetComponent<MeshRenderer>().material.mainTexture=DropShadow;
 			// The shadow tint runs from dark at ground level to light at height 6. For example, y
 			// = 3 gives 0.5, and anything above 6 clamps to the light colour.
-			float Lerp = Mathf.Clamp01((transform.position.y*1f) / 6f);
+			float Lerp = Mathf.Clamp01(transform.position.y / 6f);
 			Color TarCol = Color.Lerp(ShadowColDark,ShadowColLight,Lerp);
 			Shadow.GetComponent<MeshRenderer>().material.color = TarCol;
 			Shadow.transform.localScale = Vector3.one * 3.5f;
@@ -302,9 +302,8 @@ public class PlatLookManager : MonoBehaviour
 			}
 			else
 			{
-				Color TmpCol = RingColor0;
-				Mark.color = TmpCol;
-				RingSpr.color = TmpCol;
+				Mark.color = RingColor0;
+				RingSpr.color = RingColor0;
 				GetComponent<PlatformMark>().DontWork = true;
 			}
 			break;
@@ -317,9 +316,8 @@ public class PlatLookManager : MonoBehaviour
 			}
 			else
 			{
-				Color TmpCol = RingColor0;
-				Mark.color = TmpCol;
-				RingSpr.color = TmpCol;
+				Mark.color = RingColor0;
+				RingSpr.color = RingColor0;
 				GetComponent<PlatformMark>().DontWork = true;
 			}
 			break;
@@ -332,9 +330,8 @@ public class PlatLookManager : MonoBehaviour
 			}
 			else
 			{
-				Color TmpCol = RingColor0;
-				Mark.color = TmpCol;
-				RingSpr.color = TmpCol;
+				Mark.color = RingColor0;
+				RingSpr.color = RingColor0;
 				GetComponent<TranslateBlock>().DontWork = true;
 			}
 			break;
@@ -347,9 +344,8 @@ public class PlatLookManager : MonoBehaviour
 			}
 			else
 			{
-				Color TmpCol = RingColor0;
-				Mark.color = TmpCol;
-				RingSpr.color = TmpCol;
+				Mark.color = RingColor0;
+				RingSpr.color = RingColor0;
 				GetComponent<StaticBlock>().DontWork = true;
 			}
 			break;

@@ -38,8 +38,8 @@ public class PlatformMark : MonoBehaviour
 	void Start () 
 	{
 		OnChangeMode.OnClicked += ChangeVal;
-		HelperB = Instantiate(HelperBox, TeleportPosition, Quaternion.identity) as GameObject;
-		HelperL = (Instantiate(HelperLine, TeleportPosition, Quaternion.identity) as GameObject).GetComponent<LineRenderer>();
+		HelperB = Instantiate(HelperBox, TeleportPosition, Quaternion.identity);
+		HelperL = Instantiate(HelperLine, TeleportPosition, Quaternion.identity).GetComponent<LineRenderer>();
 		HelperB.transform.parent = transform.parent;
 		HelperL.transform.parent = transform.parent;
 		HelperL.SetPosition(0,transform.position);

@@ -23,7 +23,7 @@ public class RotatePlatform : MonoBehaviour
 		Vector3 TmpPos = transform.position;
 		// The popup is spawned offset from the block. Its first child is the part that gets
 		// scaled.
-		PopupObj = (Instantiate(Popup,new Vector3(TmpPos.x+1f,TmpPos.y-0.5f,TmpPos.z-1.5f),Popup.transform.rotation) as GameObject).transform.GetChild(0);
+		PopupObj = Instantiate(Popup,new Vector3(TmpPos.x+1f,TmpPos.y-0.5f,TmpPos.z-1.5f),Popup.transform.rotation).transform.GetChild(0);
 		PopupRot = PopupObj.GetComponent<RotateBlockPopup>();
 		PopupObj.parent.gameObject.transform.SetParent(transform.parent);
 	}

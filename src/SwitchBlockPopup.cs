@@ -83,16 +83,13 @@ public class SwitchBlockPopup : MonoBehaviour {
 
 			Camera.main.GetComponent<LevelManager>().lastTapTime = 0f;
 
-			bool Value1 = false;
-			bool Value0 = true;
-
-			if (Options == Value1) {
+			if (!Options) {
 				
-				SetSwitch (Value0);
+				SetSwitch (true);
 
-			} else if (Options == Value0) {
+			} else {
 				
-				SetSwitch (Value1);
+				SetSwitch (false);
 
 			}
 			

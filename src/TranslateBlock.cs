@@ -64,7 +64,7 @@ public class TranslateBlock : MonoBehaviour {
 
 		// Preview box and line shown in zen mode. Parented to the block's parent so they stay at
 		// the target while the block moves.
-		HelperB = Instantiate(HelperBox, TranslateValue, Quaternion.identity) as GameObject;
+		HelperB = Instantiate(HelperBox, TranslateValue, Quaternion.identity);
 		HelperL = Instantiate(HelperLine, TranslateValue, Quaternion.identity).GetComponent<LineRenderer>();
 
 		HelperB.transform.parent = transform.parent;

@@ -57,11 +57,11 @@ public class TurnBlock : MonoBehaviour {
 
 		Vector3 pos = transform.position;
 
-		PopupObj = ( Instantiate(Popup, 
+		PopupObj = Instantiate(Popup, 
 								 new Vector3(pos.x + 1f, 
 								 			 pos.y - 0.5f, 
 								 			 pos.z - 1.5f),
-																			 Popup.transform.rotation) as GameObject ).transform.GetChild(0);
+																			 Popup.transform.rotation).transform.GetChild(0);
 
 		PopupTurn = PopupObj.GetComponent<TurnBlockPopup>();
 		PopupObj.parent.gameObject.transform.SetParent(transform.parent.parent);
@@ -104,8 +104,8 @@ public class TurnBlock : MonoBehaviour {
 		bool Up = CheckTrigger (transform.position + Vector3.forward*0.7f);
 		bool Down = CheckTrigger (transform.position - Vector3.forward*0.7f);
 
-		MoveAlongX = Right && Left ? true : false;
-		MoveAlongZ = Up && Down ? true : false;
+		MoveAlongX = Right && Left;
+		MoveAlongZ = Up && Down;
 
 		if (MoveAlongX) {
 			if (Up || Down) {
@@ -248,7 +248,7 @@ public class TurnBlock : MonoBehaviour {
 		
 		// Angle is 90 for clockwise and -90 for counterclockwise. The player turns with it as a
 		// child of the block.
-		Rotater.transform.DORotate(RotDir*(float)Angle, Duration).OnComplete(RotationComplete);
+		Rotater.transform.DORotate(RotDir*Angle, Duration).OnComplete(RotationComplete);
 
 	}
 
