@@ -485,12 +485,12 @@ public class BackendHelper : MonoBehaviour
     /// </summary>
     static IEnumerator FetchDownloadedData(string URL)
     {
-        WWW Data = new WWW(URL);
-        yield return Data;
+        WWW www = new WWW(URL);
+        yield return www;
 
-        if (Data.error == null)
+        if (www.error == null)
         {
-            DownloadedData = Data.bytes;
+            DownloadedData = www.bytes;
 
             OnDownloadCompleted();
         }
@@ -505,13 +505,13 @@ public class BackendHelper : MonoBehaviour
         // LoadImageIntoTexture replaces the format and size given here with those of the
         // downloaded image.
         Texture2D Tex = new Texture2D(200, 200, TextureFormat.DXT1, false);
-        WWW URL = new WWW(GraphAddress + ID + "/picture?type=small");
+        WWW www = new WWW(GraphAddress + ID + "/picture?type=small");
 
-        yield return URL;
+        yield return www;
 
-        if (URL.error == null)
+        if (www.error == null)
         {
-            URL.LoadImageIntoTexture(Tex);
+            www.LoadImageIntoTexture(Tex);
 
             UserPic = Sprite.Create(Tex, new Rect(0.0f, 0.0f, Tex.width, Tex.height), Vector3.one * 0.5f);
 

@@ -79,10 +79,10 @@ public class CharacterMoveAI : MonoBehaviour {
         Manager = Camera.main.GetComponent<LevelManager>();
 	}
 
-    bool Temp_Var_Rotation = true;
+    bool CanRotate = true;
     public void RestartOrientation()
     {
-        Temp_Var_Rotation = true;
+        CanRotate = true;
         Body.transform.DOKill();
         Body.transform.localEulerAngles = Vector3.zero;
         if (Shad != null)
@@ -121,7 +121,7 @@ public class CharacterMoveAI : MonoBehaviour {
 		Gizmos.DrawSphere (Ground, TriggerRadius);
     }
 
-    Vector3 TempPos;
+    Vector3 StuckCheckPos;
     Vector3 Final;
     void FixedUpdate() 
 	{
@@ -162,7 +162,7 @@ public class CharacterMoveAI : MonoBehaviour {
 						if ((Pos.y - Mathf.Floor (Pos.y)) > 0.49f) //When By chance is higher than base
 							RgdBody.DOMoveY (Mathf.Floor (Pos.y) + 0.48f, 0.1f);
                 }
-                else if (Temp_Var_Rotation)
+                else if (CanRotate)
                 {
                     CheckLeftRightTrigger();
 
@@ -170,12 +170,12 @@ public class CharacterMoveAI : MonoBehaviour {
                     // also blocked.
                     if (!Ch_Trigger[0].isActive) //Standard
                     {
-                        Temp_Var_Rotation = false;
+                        CanRotate = false;
                         RotatePlayer(90);
                     } 
                     else
                     {
-                        Temp_Var_Rotation = false;
+                        CanRotate = false;
                         RotatePlayer(-90);
                     }
 				}
@@ -184,7 +184,7 @@ public class CharacterMoveAI : MonoBehaviour {
 				if (RgdBody.velocity == Vector3.zero && !IsInvoking("CheckIfPlayerIsStucked"))
 				{
 					InitialDistanceTravelled = DistanceTravelled;
-					TempPos = transform.localPosition;
+					StuckCheckPos = transform.localPosition;
 					Invoke ("CheckIfPlayerIsStucked", 3.0f);
 				}
 
@@ -308,7 +308,7 @@ public class CharacterMoveAI : MonoBehaviour {
 	/// </summary>
 	void OnDisable()
 	{
-        TempPos = new Vector3(60.0f, 60.0f, 60.0f);
+        StuckCheckPos = new Vector3(60.0f, 60.0f, 60.0f);
         CancelInvoke("CheckIfPlayerIsStucked");
 		DisablePauseControls ();
 	}
@@ -318,7 +318,7 @@ public class CharacterMoveAI : MonoBehaviour {
 		// Restarts only if still motionless, within one unit of where the check began, under 200
 		// distance gained, and after more than three turns while a check was pending.
 		if (RgdBody.velocity == Vector3.zero && 
-			Vector3.Distance (transform.position, TempPos) <= 1.0f && //If client moves default position, a new one will be placed
+			Vector3.Distance (transform.position, StuckCheckPos) <= 1.0f && //If client moves default position, a new one will be placed
 			DistanceTravelled - InitialDistanceTravelled <= 200 &&
 			CheckingStuckTimesRotated > 3) //If client gets many chances to get out, it will restart since probably he is not able to complete the level..
 		{
@@ -330,12 +330,12 @@ public class CharacterMoveAI : MonoBehaviour {
 		{
 			// Resets the reference to a far point so a stale position cannot match the next check,
 			// and the turn count, so only turns made during one check count.
-			TempPos = new Vector3(60.0f, 60.0f, 60.0f);
+			StuckCheckPos = new Vector3(60.0f, 60.0f, 60.0f);
 			CheckingStuckTimesRotated = 0;
 		}
 	}
 
-	int TempRotateAngle = 0;
+	int PendingRotateAngle = 0;
 	void RotatePlayer(int Angle)
 	{
         IfRotating = true;
@@ -348,7 +348,7 @@ public class CharacterMoveAI : MonoBehaviour {
         if (IsInvoking("DisablePauseControls"))
             CancelInvoke("DisablePauseControls");
 
-		TempRotateAngle = Angle;
+		PendingRotateAngle = Angle;
 		RgdBody.velocity = Vector3.zero;
 
 		// Snaps the two axes across the current surface to whole units so the turn pivots on the
@@ -378,15 +378,15 @@ public class CharacterMoveAI : MonoBehaviour {
 	{
 		// Rotates about Pos and Up captured in the last FixedUpdate, then clears the Body's local
 		// rotation so the visual is not turned twice.
-		transform.RotateAround (Pos, Up, TempRotateAngle);
+		transform.RotateAround (Pos, Up, PendingRotateAngle);
 
         Body.transform.DOKill();
         Body.transform.localEulerAngles = new Vector3(0, 0, 0);
 
         PauseControls = false; 
-        Temp_Var_Rotation = true;
+        CanRotate = true;
 
-        TempRotateAngle = 0;
+        PendingRotateAngle = 0;
         IfRotating = false;
     }
 

@@ -323,9 +323,9 @@ public class DrawEnvironment : MonoBehaviour
                 // bigger coordinate does not change it.
                 FarthestDistance = Distance;                                    // fills up the first distance of the tile with highest distance
 
-                Vector3 TypeBFourInt = LvlData[i].Pos;
+                Vector3 FarthestPos = LvlData[i].Pos;
                 // When x equals z, the z branch is taken, which rounds to the same value.
-                OrderOfLevel = (TypeBFourInt.x > TypeBFourInt.z) ? Mathf.RoundToInt(TypeBFourInt.x) : Mathf.RoundToInt(TypeBFourInt.z);
+                OrderOfLevel = (FarthestPos.x > FarthestPos.z) ? Mathf.RoundToInt(FarthestPos.x) : Mathf.RoundToInt(FarthestPos.z);
             }
             else
             {
@@ -333,8 +333,8 @@ public class DrawEnvironment : MonoBehaviour
                 if (Distance > FarthestDistance)
                 {
                     FarthestDistance = Distance;
-                    var TypeBFourInt = LvlData[i].Pos;
-                    OrderOfLevel = (TypeBFourInt.x > TypeBFourInt.z) ? Mathf.RoundToInt(TypeBFourInt.x) : Mathf.RoundToInt(TypeBFourInt.z);
+                    var FarthestPos = LvlData[i].Pos;
+                    OrderOfLevel = (FarthestPos.x > FarthestPos.z) ? Mathf.RoundToInt(FarthestPos.x) : Mathf.RoundToInt(FarthestPos.z);
                 }
 
                 // TypeA = the tile type
@@ -439,9 +439,9 @@ public class DrawEnvironment : MonoBehaviour
 
                                 PLM.Type1 = 7;
                                 GO.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-                                var SM = GO.AddComponent<FallBlock>();
+                                var FB = GO.AddComponent<FallBlock>();
                                 GO.layer = LayerMask.NameToLayer("FallBlock");
-                                SM.FallBlockLayer = FallBlockLayer;
+                                FB.FallBlockLayer = FallBlockLayer;
 
                                 PLM.Instantiated();
                                 // This continue skips the TypeB switch and the final Instantiated
@@ -685,9 +685,9 @@ public class DrawEnvironment : MonoBehaviour
 
             // OrderOfLevel is an int, so (OrderOfLevel + 1) / 2 is integer division before the
             // float conversion. For example, OrderOfLevel 6 gives 3, not 3.5.
-            float temp = (OrderOfLevel + 1) / 2;
+            float HalfOrder = (OrderOfLevel + 1) / 2;
             FitToTarget.parent.position = Vector3.zero;
-            FitToTarget.localPosition = new Vector3(temp, -OrderOfLevel - 1, temp);
+            FitToTarget.localPosition = new Vector3(HalfOrder, -OrderOfLevel - 1, HalfOrder);
             // OrderOfLevel / 4 is also integer division, so Mathf.Floor changes nothing here. For
             // example, OrderOfLevel 6 gives 1 + 2 = 3, so the pan clamp is (3, 3).
             FitToTarget.parent.GetComponent<CameraPan>().ClampBound = Vector2.one * (Mathf.Floor(OrderOfLevel / 4) + 2);

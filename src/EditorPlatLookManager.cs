@@ -314,11 +314,11 @@ public class EditorPlatLookManager : MonoBehaviour {
 
 		Vector3 NormalPos = new Vector3(-0.035f , -0.047f , 0.505f);
 		
-		Vector3 TjorPos = new Vector3(0 , 0 , 1.005f);
+		Vector3 DownBlockPos = new Vector3(0 , 0 , 1.005f);
 		
 		Vector3 Normal = new Vector3(Pos.x , -1 ,Pos.z);
 
-		Vector3 TjorNorm = new Vector3(Pos.x , -1 ,Pos.z);
+		Vector3 DownBlockNorm = new Vector3(Pos.x , -1 ,Pos.z);
 
 		// Every TypB case sets the marker colour, so the colours chosen in the TypA switch never
 		// stay in the end.
@@ -404,9 +404,9 @@ public class EditorPlatLookManager : MonoBehaviour {
 				HelperCube.transform.localScale = new Vector3(1.01f , 1.01f , AttrB.y + 0.01f);
 				transform.localScale = new Vector3(1 , 1 , AttrB.x);
 				transform.localPosition = Pos + Vector3.down * 0.5f;
-				Marker.transform.localPosition = TjorPos ;
-				Mark2.transform.localPosition = TjorPos;
-				Reflection.transform.localPosition = TjorNorm;
+				Marker.transform.localPosition = DownBlockPos ;
+				Mark2.transform.localPosition = DownBlockPos;
+				Reflection.transform.localPosition = DownBlockNorm;
 				Filt.mesh = DownBlockMesh ;
 				Rend.material = DarkMat ;
 				

@@ -128,9 +128,9 @@ public class FallBlock : MonoBehaviour , UnityEngine.EventSystems.IPointerDownHa
 		if (PointerUpCondition){
 			// Looks for contact just under the block's bottom face. The third argument is a layer
 			// index used as a layer mask.
-			bool Sphere = Physics.CheckSphere(transform.position - Vector3.up * 0.5f , 0.01f , LayerMask.NameToLayer("IgnoreRaycast"));
+			bool ObjDown = Physics.CheckSphere(transform.position - Vector3.up * 0.5f , 0.01f , LayerMask.NameToLayer("IgnoreRaycast"));
 			
-			if (Sphere){
+			if (ObjDown){
 				// This is called again every frame while contact lasts, so a settle can be queued
 				// many times.
 				Invoke("PointerUpCond" , 0.2f);

@@ -357,9 +357,9 @@ public class LevelEditor : MonoBehaviour
 		{
 			// Show and set bool on flip type
 			InputBeforeAfterToggle.DOScale(Vector3.one, 0.2f).SetDelay(0.4f);
-			bool BeforeAlign = LvlData[LvlData.Count - 1].AfterMove;
-			BeforeAfterToggleFill.SetActive(BeforeAlign);
-			IfAfterMoving = BeforeAlign;
+			bool AfterMove = LvlData[LvlData.Count - 1].AfterMove;
+			BeforeAfterToggleFill.SetActive(AfterMove);
+			IfAfterMoving = AfterMove;
 		}
 	}
 
@@ -1482,7 +1482,7 @@ public class LevelEditor : MonoBehaviour
 				// Type A values above 3 always use AttrA 3. Otherwise the colour attribute shifts
 				// the type digit: TypA 3 with AttrA 2 writes "4".
 				int    AttrA         = TypA > 3 ? 3 : LvlData[i].AttrA;
-				string AditBlockA    = TypA == 0 || TypA == 1 ? string.Empty : "" + (TypA + AttrA - 1) ;
+				string AdditBlockA   = TypA == 0 || TypA == 1 ? string.Empty : "" + (TypA + AttrA - 1) ;
 				string AdditBlockB   = string.Empty;
 				Vector2 AttrB        = LvlData[i].AttrB;
 				Vector3 Trg          = LvlData[i].Target;
@@ -1544,11 +1544,11 @@ public class LevelEditor : MonoBehaviour
 				}
 				// When a type B suffix exists but type A wrote nothing, a "0" placeholder keeps
 				// the type B digits in their place.
-				if (string.IsNullOrEmpty(AditBlockA) && !string.IsNullOrEmpty(AdditBlockB))
+				if (string.IsNullOrEmpty(AdditBlockA) && !string.IsNullOrEmpty(AdditBlockB))
 				{
-					AditBlockA = "0";
+					AdditBlockA = "0";
 				}
-				LvlStr += FormBlockX + "" + PosBlock.y + "" + FormBlockZ + AditBlockA + AdditBlockB;
+				LvlStr += FormBlockX + "" + PosBlock.y + "" + FormBlockZ + AdditBlockA + AdditBlockB;
 			}
 
 			LvlMan.enabled                     = true;

@@ -64,7 +64,7 @@ public class MenuUIHandler : MonoBehaviour
 
     float Width;
     float LogoInitPosY;
-    int num, Count, Center, Connum;
+    int PageNum, Count, Center, Connum;
 
     LevelManager LvlMan;
 
@@ -474,8 +474,8 @@ public class MenuUIHandler : MonoBehaviour
     {
         PosX = ScrollPanel.anchoredPosition.x;
         // This is the index of the page the drag started on. With PosX -2000 and Width 1000 it is
-        // page 2. ChangeBGIntensities and ScrollRectDoSnap both read PosX and num.
-        num = Mathf.RoundToInt((-PosX) / (Width));
+        // page 2. ChangeBGIntensities and ScrollRectDoSnap both read PosX and PageNum.
+        PageNum = Mathf.RoundToInt((-PosX) / (Width));
     }
 
     public void FetchLevelAccordingToHexCode()
@@ -497,22 +497,22 @@ public class MenuUIHandler : MonoBehaviour
         // 0.5. It is not clamped, so a drag longer than one page goes past 1.
         float Intensity = Mathf.Abs((CurPosX - PosX) / Width);
 
-        Backgrounds[num].color = new Color(Backgrounds[num].color.r, Backgrounds[num].color.g, Backgrounds[num].color.b, 1 - Intensity);
+        Backgrounds[PageNum].color = new Color(Backgrounds[PageNum].color.r, Backgrounds[PageNum].color.g, Backgrounds[PageNum].color.b, 1 - Intensity);
 
         // A negative delta means the content moved left, so the next page's background fades in.
         // Otherwise the previous page's background fades in.
         if (CurPosX - PosX < 0)
         {
-            if (LevelDots.Length > num + 1)
+            if (LevelDots.Length > PageNum + 1)
             {
-                Backgrounds[num + 1].color = new Color(Backgrounds[num + 1].color.r, Backgrounds[num + 1].color.g, Backgrounds[num + 1].color.b, Intensity);
+                Backgrounds[PageNum + 1].color = new Color(Backgrounds[PageNum + 1].color.r, Backgrounds[PageNum + 1].color.g, Backgrounds[PageNum + 1].color.b, Intensity);
             }
         }
         else
         {
-            if (num > 0)
+            if (PageNum > 0)
             {
-                Backgrounds[num - 1].color = new Color(Backgrounds[num - 1].color.r, Backgrounds[num - 1].color.g, Backgrounds[num - 1].color.b, Intensity);
+                Backgrounds[PageNum - 1].color = new Color(Backgrounds[PageNum - 1].color.r, Backgrounds[PageNum - 1].color.g, Backgrounds[PageNum - 1].color.b, Intensity);
             }
         }
 
@@ -579,18 +579,18 @@ public class MenuUIHandler : MonoBehaviour
 
             GameObject LvlItem = Instantiate(AllLevelPanel, AllLevelPanel.transform.position, Quaternion.identity);
 
-            RectTransform Transform = LvlItem.GetComponent<RectTransform>();
-            Transform.SetParent(WebLevelsScrollRect);
-            Transform.localPosition = Vector3.zero;
-            Transform.localEulerAngles = Vector3.zero;
-            Transform.localScale = Vector3.one;
+            RectTransform ItemRect = LvlItem.GetComponent<RectTransform>();
+            ItemRect.SetParent(WebLevelsScrollRect);
+            ItemRect.localPosition = Vector3.zero;
+            ItemRect.localEulerAngles = Vector3.zero;
+            ItemRect.localScale = Vector3.one;
 
-            Transform.offsetMax = new Vector2(-20, 360);
-            Transform.offsetMin = new Vector2(20, 0);
+            ItemRect.offsetMax = new Vector2(-20, 360);
+            ItemRect.offsetMin = new Vector2(20, 0);
 
             // Each item is 360 tall with a 20 gap above it. Item 0 sits at y -20 and item 1 at y
             // -400.
-            Transform.anchoredPosition = new Vector2(0, -20 * (i + 1) - 360 * i);
+            ItemRect.anchoredPosition = new Vector2(0, -20 * (i + 1) - 360 * i);
 
             LvlItem.GetComponent<AllLevelPanel>().RefreshBlock(LvlID, No_profanity_name, Thumbnail, LvlName, ShortID, CompRatio.ToString(), Loading);
 
@@ -623,13 +623,13 @@ public class MenuUIHandler : MonoBehaviour
         {
             if (Connum != Count - 1)
             {
-                Vector2 actualNum = ConnectIcons[Connum + 1].anchoredPosition;
-                Vector2 prevNum = ConnectIcons[Connum].anchoredPosition;
+                Vector2 actualPos = ConnectIcons[Connum + 1].anchoredPosition;
+                Vector2 prevPos = ConnectIcons[Connum].anchoredPosition;
 
                 // The incoming icon rises from -50 toward 50 while the outgoing one sinks, so
                 // their labels and descriptions cross-fade with the same Intensity.
-                ConnectIcons[Connum + 1].anchoredPosition = new Vector2(actualNum.x, -50 + 100 * Intensity);
-                ConnectIcons[Connum].anchoredPosition = new Vector2(prevNum.x, 50 - 100 * Intensity);
+                ConnectIcons[Connum + 1].anchoredPosition = new Vector2(actualPos.x, -50 + 100 * Intensity);
+                ConnectIcons[Connum].anchoredPosition = new Vector2(prevPos.x, 50 - 100 * Intensity);
 
                 Color ConnectLblsActual = ConnectLbls[Connum + 1].color;
                 Color ConnectDescsActual = ConnectDescs[Connum + 1].color;
@@ -647,11 +647,11 @@ public class MenuUIHandler : MonoBehaviour
         {
             if (Connum != 0)
             {
-                Vector2 actualNum = ConnectIcons[Connum - 1].anchoredPosition;
-                Vector2 prevNum = ConnectIcons[Connum].anchoredPosition;
+                Vector2 actualPos = ConnectIcons[Connum - 1].anchoredPosition;
+                Vector2 prevPos = ConnectIcons[Connum].anchoredPosition;
 
-                ConnectIcons[Connum - 1].anchoredPosition = new Vector2(actualNum.x, -50 + 100 * Intensity);
-                ConnectIcons[Connum].anchoredPosition = new Vector2(prevNum.x, 50 - 100 * Intensity);
+                ConnectIcons[Connum - 1].anchoredPosition = new Vector2(actualPos.x, -50 + 100 * Intensity);
+                ConnectIcons[Connum].anchoredPosition = new Vector2(prevPos.x, 50 - 100 * Intensity);
 
                 Color ConnectLblsActual = ConnectLbls[Connum - 1].color;
                 Color ConnectDescsActual = ConnectDescs[Connum - 1].color;
@@ -829,10 +829,10 @@ public class MenuUIHandler : MonoBehaviour
 
                 // The dots are only recoloured when a neighbouring page exists. This matches the
                 // clamp above.
-                if (LevelDots.Length > num + 1)
+                if (LevelDots.Length > PageNum + 1)
                 {
-                    LevelDots[num + 1].color = full;
-                    LevelDots[num].color = transp;
+                    LevelDots[PageNum + 1].color = full;
+                    LevelDots[PageNum].color = transp;
                 }
 
             }
@@ -840,10 +840,10 @@ public class MenuUIHandler : MonoBehaviour
             {
                 ScrollPanel.DOAnchorPos(Mathf.Clamp(PosX + Width, -Width * (LevelPages.Length - 1), 0) * Vector2.right, 0.5f);
 
-                if (num > 0)
+                if (PageNum > 0)
                 {
-                    LevelDots[num - 1].color = full;
-                    LevelDots[num].color = transp;
+                    LevelDots[PageNum - 1].color = full;
+                    LevelDots[PageNum].color = transp;
                 }
             }
         }

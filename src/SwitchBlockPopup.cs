@@ -14,7 +14,7 @@ public class SwitchBlockPopup : MonoBehaviour {
 
 	[HideInInspector] public bool Options;
 
-	private bool DoneGrazing;
+	private bool DoneGazing;
 
 	void Start() {
 
@@ -105,9 +105,9 @@ public class SwitchBlockPopup : MonoBehaviour {
 			// The label reads the opposite word: true shows OFF, false shows ON.
 			Lbl.text = "OFF";
 
-			// The camera pan runs only for the red popup in help level 2. DoneGrazing is set only
+			// The camera pan runs only for the red popup in help level 2. DoneGazing is set only
 			// after the 1.5 s return, so a second press within that window pans again.
-			if (!DoneGrazing && MenuUIHandler.HelpLvl2 && Type == 0) {
+			if (!DoneGazing && MenuUIHandler.HelpLvl2 && Type == 0) {
 
 				Camera.main.GetComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2D>().enabled = false;
 				Camera.main.transform.DOMove(new Vector3(17, 26, -7), 0.5f);
@@ -133,7 +133,7 @@ public class SwitchBlockPopup : MonoBehaviour {
 		Camera.main.GetComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2D>().enabled = true;
 		Camera.main.DOOrthoSize(10, 0.5f);
 
-		DoneGrazing = true;
+		DoneGazing = true;
 
 	}
 

@@ -36,7 +36,7 @@ public class TurnBlock : MonoBehaviour {
 
 	private GameObject Rotater;
 
-	private bool TempBool;
+	private bool ZenLock;
 
 	private bool IfPoppedIn;
 	private Vector3 RotDir;
@@ -82,13 +82,13 @@ public class TurnBlock : MonoBehaviour {
 
 			StopCoroutine("RotateHandle");
 
-			TempBool = true;
+			ZenLock = true;
 
 		} else {
 
-			// TempBool blocks collisions for 0.1 s after leaving zen, the same delay used before
+			// ZenLock blocks collisions for 0.1 s after leaving zen, the same delay used before
 			// probing the neighbours.
-			Invoke ("DisableTempBool", 0.1f);
+			Invoke ("DisableZenLock", 0.1f);
 			Invoke ("CheckRotateTrigger", 0.1f);
 
 		}
@@ -174,9 +174,9 @@ public class TurnBlock : MonoBehaviour {
 
 	}
 
-	void DisableTempBool() {
+	void DisableZenLock() {
 
-		TempBool = false;
+		ZenLock = false;
 
 	}
 
@@ -203,7 +203,7 @@ public class TurnBlock : MonoBehaviour {
 		// Pl == null allows one rotation until the player leaves after it has completed.
 		if (coll.gameObject.tag == "Player" &&
 		    !OnChangeMode.IfZen &&
-		    !TempBool &&
+		    !ZenLock &&
 		    Pl == null &&
 		    Direction != Dir.Off) {
 
