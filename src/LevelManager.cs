@@ -359,7 +359,7 @@ public class LevelManager : MonoBehaviour {
 
                 if (NextLevel) {
                     if (!SelfGenerated) {
-                        bool _1 = false;
+                        bool _TutorialLoaded = false;
                         if (CurLvlIndex > PlayerPrefs.GetInt ("CurLvl")) {
                             // && binds tighter than ||. The tutorial is taken when the player
                             // first reaches level 3 without PlayedHelpB == 1, or level 5 without
@@ -372,7 +372,7 @@ public class LevelManager : MonoBehaviour {
                                 ActivateDeactivateColorTrig.BlueSwitch = false;
                                 ActivateDeactivateColorTrig.YellowSwitch = false;
                                 Env.RevertDecorations ();
-                                _1 = true;
+                                _TutorialLoaded = true;
                                 ActivateDeactivateWin.LevelWin = false;
                                 InvertColor.gameObject.SetActive (true);
                                 if (!DontFade) {
@@ -393,9 +393,9 @@ public class LevelManager : MonoBehaviour {
                                 }
                             }
                         }
-                        // _1 is set when a tutorial replaced the normal next level. In that case
-                        // the normal level load is skipped.
-                        if (!_1) {
+                        // _TutorialLoaded is set when a tutorial replaced the normal next level. In
+                        // that case the normal level load is skipped.
+                        if (!_TutorialLoaded) {
                             NextLevelTransition.Play ();
                             // An interstitial can only show on levels 6, 9, 12 and so on: above 5
                             // and a multiple of 3. Ads must also be on and an ad already loaded.
@@ -553,7 +553,6 @@ public class LevelManager : MonoBehaviour {
     }
     #endregion
 
-    #region NEW_WORK
     void Update () {
         if (Input.GetKeyDown (KeyCode.Escape)) {
             ShowInterAds ();
@@ -705,4 +704,3 @@ public class LevelManager : MonoBehaviour {
             CurCam.DOOrthoSize (6, Mathf.Abs (CurCam.orthographicSize - 6f) * .5f);
     }
 }
-    #endregion
