@@ -65,7 +65,7 @@ public class LevelData {
 		if (Info.Length > 5 + i){
 			ExtractedInfo[1] = Info.Substring(i + 5 , 1 );
 			
-			TypeA = int.Parse(ExtractedInfo[1].ToString()) + 1 ;
+			TypeA = int.Parse(ExtractedInfo[1]) + 1 ;
 		}
 		else {
 			i -- ;

@@ -13,7 +13,7 @@ public class PlatformMark : MonoBehaviour
 		SlowMark
 	}
 
-	Transform trans;
+	Transform Pl;
 	[HideInInspector]public bool DontWork=false;
 	[HideInInspector]public Vector3 TeleportPosition;
 
@@ -80,17 +80,17 @@ public class PlatformMark : MonoBehaviour
 	}
 	void OnCollisionEnter (Collision coll) 
 	{
-		// trans doubles as a busy flag: later hits are ignored until Teleport or EnableCharacterAI
+		// Pl doubles as a busy flag: later hits are ignored until Teleport or EnableCharacterAI
 		// clears it. Fast and slow never clear it, so they act only once per block.
-		if (coll.gameObject.tag=="Player" && trans==null && !DontWork)
+		if (coll.gameObject.tag=="Player" && Pl==null && !DontWork)
 		{
-			trans = coll.transform;
+			Pl = coll.transform;
 			switch (PlatMark)
 			{
 			case Mark.ReverseMark:
 				// Adds 180 along the player's up axis. For an upright player, a yaw of 30 becomes
 				// 210.
-				ReverseEuler = trans.eulerAngles + trans.up*180;
+				ReverseEuler = Pl.eulerAngles + Pl.up*180;
 				Invoke("ReverseDir",Delay);
 				break;
 			case Mark.TeleportMark:
@@ -120,9 +120,9 @@ public class PlatformMark : MonoBehaviour
 	void Teleport () 
 	{
 		// The player lands 0.48 above the stored point, with its rotation reset.
-		trans.position = TeleportPosition + Vector3.up*0.48f;
-		trans.localEulerAngles=Vector3.zero;
-		trans = null;
+		Pl.position = TeleportPosition + Vector3.up*0.48f;
+		Pl.localEulerAngles=Vector3.zero;
+		Pl = null;
 	}
 	public void SetTyp(int Val) 
 	{
@@ -146,16 +146,16 @@ public class PlatformMark : MonoBehaviour
 	{
 		// AI and animator are paused and velocity zeroed so nothing overrides the turn during
 		// ReverseDuration.
-		trans.gameObject.GetComponent<CharacterMoveAI>().enabled = false;
-		trans.gameObject.GetComponent<Animator>().enabled = false;
-		trans.gameObject.GetComponent<Rigidbody>().velocity=Vector3.zero;
-		trans.eulerAngles = ReverseEuler;
+		Pl.gameObject.GetComponent<CharacterMoveAI>().enabled = false;
+		Pl.gameObject.GetComponent<Animator>().enabled = false;
+		Pl.gameObject.GetComponent<Rigidbody>().velocity=Vector3.zero;
+		Pl.eulerAngles = ReverseEuler;
 		Invoke("EnableCharacterAI",ReverseDuration);
 	}
 	void EnableCharacterAI () 
 	{
-		trans.gameObject.GetComponent<CharacterMoveAI>().enabled = true;
-		trans.gameObject.GetComponent<Animator>().enabled = true;
-		trans = null;
+		Pl.gameObject.GetComponent<CharacterMoveAI>().enabled = true;
+		Pl.gameObject.GetComponent<Animator>().enabled = true;
+		Pl = null;
 	}
 }

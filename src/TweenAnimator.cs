@@ -7,7 +7,7 @@ public class TweenAnimator : MonoBehaviour {
 	public bool JustFade;
 	public bool FadeInStart;
 	
-	private Vector3 InitZoomIntensity;
+	private Vector3 InitScale;
 
 	private Image Src;
 
@@ -15,7 +15,7 @@ public class TweenAnimator : MonoBehaviour {
 		
 		// The press effect scales to 1.2 times this captured scale. FadeInStart grows to
 		// Vector3.one instead.
-		InitZoomIntensity = transform.localScale;
+		InitScale = transform.localScale;
 		Src = GetComponent<Image>();
 		
 		if (FadeInStart) {
@@ -33,7 +33,7 @@ public class TweenAnimator : MonoBehaviour {
 		
 		if (!JustFade) {
 			
-			transform.DOScale(InitZoomIntensity*1.2f, 0.3f);
+			transform.DOScale(InitScale*1.2f, 0.3f);
 			
 		}
 		
@@ -45,7 +45,7 @@ public class TweenAnimator : MonoBehaviour {
 		
 		if (!JustFade) {
 			
-			transform.DOScale(InitZoomIntensity, 0.3f);
+			transform.DOScale(InitScale, 0.3f);
 			
 		}
 		
